@@ -240,7 +240,7 @@ namespace ISOBurner
 				else
 				{
 					if((this.failedRecs.Items.Count > 0
-						|| (this.actualDownloads < this.totalDownloads && this.IsNetworkAvailable()))
+						|| (this.actualDownloads < this.totalDownloads && IsNetworkAvailable()))
 						|| networkOutage)
 					{
 						Logger.log(this.GetType().Name, MethodBase.GetCurrentMethod().Name, "Fallback invoked -> attempting a retry");
@@ -251,7 +251,7 @@ namespace ISOBurner
 					else
 					{
 						lbl_netstatus.Text = "Ready";
-						if (!this.IsNetworkAvailable())
+						if (!IsNetworkAvailable())
 						{
 							lbl_netstatus.Text = "Please connect to the internet to retry file download(s).";
 						}
@@ -288,7 +288,7 @@ namespace ISOBurner
 					}
 
 					// Now determine the size of any compressed file for burning, in case it is different
-					string targetFolder = GlobalVariables.workingFolder + Path.DirectorySeparatorChar;
+					targetFolder = GlobalVariables.workingFolder + Path.DirectorySeparatorChar;
 
 					foreach (ListViewItem lvi in this.callRecs.Items)
 					{

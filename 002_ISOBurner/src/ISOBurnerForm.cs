@@ -13,11 +13,186 @@ using Microsoft.Win32;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
 using CommonUtils;
+using COMMON.Config;
 
 namespace ISOBurner
 {
+    public enum audioType { none, spx, wav, mp3, mp4 }
+    public enum videoType { none, mp4 }
+    public enum mediaType { none, audio, video, mix }
+
     public partial class ISOBurnerForm : Form
     {
+        private const int MAX_THREADS = 1;
+        private int TIMEOUT = 60000;
+
+        private string username = string.Empty;
+        private string password = string.Empty;
+        private string enfIP = string.Empty;
+        private string csv_location = string.Empty;
+        private string volumeLabelName = string.Empty;
+        private string burnID = string.Empty;
+        private string installFolder = string.Empty;
+        private string logFolder = string.Empty;
+        private string isoNameTemplate = "disc.iso";
+        private string isoName = string.Empty;
+        private readonly string startArgument;
+        private ConfigFile config;
+
+        private Dictionary<int, ListView> discs = new Dictionary<int, ListView>();
+        private long discSize = 0;
+
+        private int counter = 0;
+        private int totalDownloads = 0;
+        private int actualDownloads = 0;
+        private int attemptedDownloads = 0;
+        private int annotationDownloads = 0;
+        private int annotationAttempts = 0;
+        private long bytesDownloaded = 0;
+        private bool networkOutage = false;
+        private bool cancel = false;
+        private bool annotationsFeature = false;
+        private bool downloadAnnotation = false;
+        private bool audioTypeDefaulted = false;
+        private bool spxAudioTypeDownloaded = false;
+        private bool enableCallRecs = false;
+
+        private audioType selectedAudioType = audioType.none;
+        private audioType downloadAudioType = audioType.none;
+        private mediaType availableMediaType = mediaType.none;
+
+        // The player goes onto each disc: the first three at its root, the rest in lib/.
+        private static string advancedPlayerFolder = string.Empty;
+        private static List<string> advancedPlayerFiles = new List<string> { "Playback.exe", "Playback.exe.config", "autorun.inf", "ColorSlider.dll", "WMPLib.dll", "speexdec.exe" };
+        private static List<string> advancedPlayerFilesForLocalSave = advancedPlayerFiles;
+        private static long advancedPlayerFilesSize = 0;
+        private static string supplementalFilesFolder = string.Empty;
+        private static List<string> supplementalFiles = new List<string>();
+        private static long supplementalFilesSize = 0;
+
+        private ImageRepository _repository = new ImageRepository();
+        private DeviceMonitor _devmon = null;
+        private System.Threading.AutoResetEvent _waitForSelectionEvent = null;
+
+        private IDiscRecorder2 CrtRecorder
+        {
+            get { return burnerList.SelectedValue as IDiscRecorder2; }
+        }
+
+        /// <param name="argument">The handler's argument: user,password,manifestUrl,proxyFlag.</param>
+        public ISOBurnerForm(string argument)
+        {
+            startArgument = argument;
+            InitializeComponent();
+        }
+
+        private void Form1_Load(object sender, EventArgs e)
+        {
+            string[] parts = startArgument.Split(',');
+            username = parts[0];
+            password = parts.Length > 1 ? parts[1] : string.Empty;
+            string manifestUrl = parts.Length > 2 ? parts[2] : string.Empty;
+            proxyEnabledMenuItem.Checked = parts.Length > 3 && parts[3].Trim().Equals("true", StringComparison.OrdinalIgnoreCase);
+
+            string ics = Environment.GetEnvironmentVariable("ICS");
+            installFolder = string.IsNullOrEmpty(ics) ? Application.StartupPath + Path.DirectorySeparatorChar : ics;
+            advancedPlayerFolder = installFolder;
+            supplementalFilesFolder = installFolder;
+            logFolder = Environment.GetEnvironmentVariable("TEMP") + Path.DirectorySeparatorChar + "ICS";
+            burnID = DateTime.Now.ToString("yyyyMMddHHmmssfff");
+            GlobalVariables.workingFolder = logFolder + Path.DirectorySeparatorChar + Application.ProductName + Path.DirectorySeparatorChar + burnID;
+            Directory.CreateDirectory(GlobalVariables.workingFolder);
+            isoNameTemplate = GlobalVariables.workingFolder + Path.DirectorySeparatorChar + isoNameTemplate;
+
+            GlobalVariables.ProgramName = Application.ProductName;
+            GlobalVariables.EventLogProgramName = Application.ProductName;
+            CELog.TraceLog.Open(logFolder + Path.DirectorySeparatorChar + Application.ProductName + burnID + ".Log");
+            LogAll(Application.ProductName + " v" + Application.ProductVersion + " started for user " + username);
+
+            config = new ConfigFile(installFolder + "config.xml");
+            Enum.TryParse(config.GetValue("config/audiotype", "none"), out selectedAudioType);
+            audioTypeDefaulted = config.GetValue("config/audiotypeDefault", "0") == "1";
+            int.TryParse(config.GetValue("config/timeout", TIMEOUT.ToString()), out TIMEOUT);
+            audioTypeLbl.Text = Enum.GetName(typeof(audioType), selectedAudioType);
+
+            string manifestFile = GlobalVariables.workingFolder + Path.DirectorySeparatorChar + "manifest.xml";
+            try
+            {
+                Uri manifestUri = new Uri(manifestUrl);
+                enfIP = manifestUri.Scheme + "://" + manifestUri.Authority;
+                WebClient client = new WebClient();
+                useDefaultProxy(ref client, manifestUrl);
+                client.Headers.Add("user-agent", Application.ProductName + " v" + Application.ProductVersion + " (ISOBurnerForm.Form1_Load)");
+                client.DownloadFile(manifestUri, manifestFile);
+            }
+            catch (Exception ex)
+            {
+                LogAll("e", "Unable to download the manifest: " + ex.Message);
+            }
+            groupBox1.Visible = processManifest(manifestFile);
+
+            try
+            {
+                init();
+            }
+            catch (COMException ex)
+            {
+                CheckForIMAPI(ex);
+            }
+            initNetStatus();
+            advancedPlayerFilesSize = getAdvancedPlayerFilesInfo();
+            supplementalFilesSize = getSupplementalFilesInfo();
+        }
+
+        protected void useDefaultProxy(ref WebClient client, string url)
+        {
+            if (proxyEnabledMenuItem.Checked)
+            {
+                client.Proxy = WebRequest.GetSystemWebProxy();
+                client.Proxy.Credentials = CredentialCache.DefaultCredentials;
+            }
+            else
+            {
+                client.Proxy = null;
+            }
+        }
+
+        protected Boolean downloadCSV(string location, string targetFolder)
+        {
+            WebClient client = new WebClient();
+            useDefaultProxy(ref client, location);
+            client.Headers.Add("user-agent", Application.ProductName + " v" + Application.ProductVersion + " (ISOBurnerForm.downloadCSV)");
+            string filename = targetFolder + Path.DirectorySeparatorChar + "call_details.csv";
+            try
+            {
+                client.DownloadFile(location, filename);
+                return true;
+            }
+            catch (Exception ex)
+            {
+                LogAll(string.Format("Unable to create call_details.csv: {0}", ex.Message));
+                return false;
+            }
+        }
+
+        protected void updateConfig(string xpath, string value)
+        {
+            config.SetValue(xpath, value);
+            saveConfig();
+        }
+
+        protected void saveConfig()
+        {
+            try
+            {
+                config.Save();
+            }
+            catch (Exception ex)
+            {
+                LogAll("e", "Unable to save the config: " + ex.Message);
+            }
+        }
+
         protected Boolean downloadIndexHtml(string location, string targetFolder)
         {
             bool retval = true;
@@ -234,7 +409,7 @@ namespace ISOBurner
                             {
                                 LogAll("e", "Error processing cdr...no format supplied: " + ex.ToString());
                             }
-                            if (lvi.SubItems[6].Text == string.Empty)
+                            if (lvi.SubItems[6].Text == string.Empty && lvi.ListView == null)
                             {
                                 lvi.ForeColor = GlobalVariables.SKIP;
                                 string message = string.Empty;
@@ -250,7 +425,7 @@ namespace ISOBurner
                                 skippedRecs.Items.Add(lvi);
                                 callRecs.Items.Remove(lvi);
                             }
-                            format = string.Empty;
+                            format = formats = string.Empty;
                         }
                     }
                 }

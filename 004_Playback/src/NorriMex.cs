@@ -262,7 +262,7 @@ namespace Playback
             if (!File.Exists(target + ".wav"))
             {
                 string arguments = string.Format("\"{0}\" \"{1}\"", pname, target + ".wav");
-                string decoder = "\"" + Application.StartupPath + Path.DirectorySeparatorChar + "lib" + Path.DirectorySeparatorChar + "speexdec.exe\"";
+                string decoder = Application.StartupPath + Path.DirectorySeparatorChar + "lib" + Path.DirectorySeparatorChar + "speexdec.exe";
                 ProcessStartInfo startInfo = new ProcessStartInfo(decoder, arguments)
                 {
                     RedirectStandardOutput = true,

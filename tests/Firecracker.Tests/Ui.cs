@@ -1,0 +1,105 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Firecracker.Tests
+{
+    /// <summary>
+    /// One UI thread for the tests: code runs on it through Run, and a timer on it answers the modal
+    /// dialogs the programs show (message boxes, prompts), recording what they said.
+    /// </summary>
+    public static class Ui
+    {
+        private static Form pump;
+        private static Thread thread;
+
+        /// <summary>Caption and text of every message box answered, in order.</summary>
+        public static readonly List<string> Messages = new List<string>();
+
+        /// <summary>Answers for the next dialogs; a dialog with none queued gets OK (Yes for a Yes/No box).</summary>
+        public static readonly Queue<Func<Form, DialogResult>> Answers = new Queue<Func<Form, DialogResult>>();
+
+        private static void Start()
+        {
+            var ready = new ManualResetEvent(false);
+            thread = new Thread(() =>
+            {
+                pump = new Form();
+                IntPtr handle = pump.Handle;
+                var timer = new System.Windows.Forms.Timer { Interval = 100 };
+                timer.Tick += (s, e) => AnswerDialogs();
+                timer.Start();
+                ready.Set();
+                Application.Run();
+            });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.IsBackground = true;
+            thread.Start();
+            ready.WaitOne();
+        }
+
+        private static void AnswerDialogs()
+        {
+            foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
+            {
+                if (!f.Modal || !f.Visible)
+                    continue;
+                string text = Field<string>(f, "msgbox_text");
+                if (text != null)
+                    Messages.Add(f.Text + ": " + text);
+                DialogResult answer = Answers.Count > 0 ? Answers.Dequeue()(f)
+                    : Field<MessageBoxButtons>(f, "msgbox_buttons") == MessageBoxButtons.YesNo ? DialogResult.Yes : DialogResult.OK;
+                f.DialogResult = answer;
+            }
+        }
+
+        public static T Run<T>(Func<T> f)
+        {
+            if (thread == null || !thread.IsAlive)
+                Start();
+            return (T)pump.Invoke(f);
+        }
+
+        public static void Run(Action a) => Run(() => { a(); return 0; });
+
+        /// <summary>Waits, letting the UI thread work, until the condition holds on it.</summary>
+        public static void WaitFor(Func<bool> condition, int seconds = 60, string what = "condition")
+        {
+            DateTime end = DateTime.Now.AddSeconds(seconds);
+            while (!Run(condition))
+            {
+                if (DateTime.Now > end)
+                    throw new TimeoutException("Timed out waiting for " + what + "; messages: " + string.Join(" | ", Messages));
+                Thread.Sleep(100);
+            }
+        }
+
+        public static void ClearMessages() => Run(() => { Messages.Clear(); Answers.Clear(); });
+
+        public static T Field<T>(object o, string name)
+        {
+            for (Type t = o.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo fi = t.GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+                if (fi != null)
+                    return (T)fi.GetValue(o);
+            }
+            return default(T);
+        }
+
+        public static void SetField(object o, string name, object value) =>
+            o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).SetValue(o, value);
+
+        public static object Call(object o, string name, params object[] args) =>
+            o.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Invoke(o, args);
+
+        /// <summary>Runs a click handler of the form as the button would.</summary>
+        public static void Click(object form, string handler) => Call(form, handler, form, EventArgs.Empty);
+    }
+}
