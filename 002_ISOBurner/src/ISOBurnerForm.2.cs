@@ -331,10 +331,9 @@ namespace ISOBurner
         protected string makeISOName(int discNumber)
         {
             int lastDot = isoNameTemplate.LastIndexOf('.');
-            // Inserts the disc number one character before the last dot, not at the dot. With
-            // template "disc.iso" and discNumber 2 the result is "dis2c.iso". A template with no
-            // dot gives lastDot -1, so Insert gets -2 and throws.
-            return isoNameTemplate.Insert(lastDot - 1, discNumber.ToString());
+            // Inserts the disc number at the last dot: template "disc.iso" and discNumber 2 give
+            // "disc2.iso". The template needs a dot.
+            return isoNameTemplate.Insert(lastDot, discNumber.ToString());
         }
 
 

@@ -78,7 +78,7 @@ namespace ISOBurner
 				string targetFolder = GlobalVariables.workingFolder;
 				string originalFile = targetFolder + Path.DirectorySeparatorChar + orgName;
 				
-				string actualExtension = actName.Substring(actName.LastIndexOf('.') + 1).ToLower();
+				string actualExtension = Path.GetExtension(actName.EndsWith(".gz") ? actName.Substring(0, actName.Length - 3) : actName).Substring(1).ToLower();
 				string reqExtension = ((WebClient)sender).QueryString["typerequested"].ToLower();
 				Logger.log(this.GetType().Name, MethodBase.GetCurrentMethod().Name,  attemptedDownloads.ToString() + " " + orgName);
 
@@ -138,7 +138,7 @@ namespace ISOBurner
 							{
 								string decodeArguments = String.Format(" --stereo {0} {1}", convertedFile + ".spx", convertedFile + ".wav");		
 								Logger.log(this.GetType().Name, MethodBase.GetCurrentMethod().Name,  "Converting to WAV: \"" + advancedPlayerFolder + "speexdec.exe\" " + decodeArguments);
-								startInfo = new ProcessStartInfo("\"" + advancedPlayerFolder + "speexdec.exe\"", decodeArguments);
+								startInfo = new ProcessStartInfo(advancedPlayerFolder + "speexdec.exe", decodeArguments);
 								// To avoid deadlocks, always read the output stream first and then wait.
 							}
 							else
@@ -147,7 +147,7 @@ namespace ISOBurner
 								string lameArguments = String.Format(" -h --tg 101 {0} {1} {2}", filenameArgs, convertedFile + ".wav", convertedFile + ".mp3");
 
 								
-								startInfo = new ProcessStartInfo("\"" + advancedPlayerFolder + "lame.exe\"", lameArguments);
+								startInfo = new ProcessStartInfo(advancedPlayerFolder + "lame.exe", lameArguments);
 								Logger.log(this.GetType().Name, MethodBase.GetCurrentMethod().Name,  "Converting to MP3: \"" + advancedPlayerFolder + "lame.exe\" " + lameArguments);
 							}
 							startInfo.RedirectStandardOutput=true;
@@ -677,7 +677,7 @@ namespace ISOBurner
 			currentDiscSize = long.Parse(discs[discNumber].Tag.ToString());
 			Logger.log(this.GetType().Name, MethodBase.GetCurrentMethod().Name, "Working on disc# " + discNumber.ToString() + " Start Size: " + currentDiscSize.ToString() + " Total Disc Size: " + maxDiscSize.ToString());
 
-			foreach (ListViewItem lvi in this.callRecs.Items)
+			foreach (ListViewItem lvi in new ArrayList(this.callRecs.Items)) // a copy: records move off callRecs in the loop
 			{
 				long bytesUsed = long.Parse(lvi.Tag.ToString());
                 if (maxDiscSize > 0)

@@ -495,9 +495,8 @@ namespace ISOBurner
 
         private void skipBtn_Click(object sender, EventArgs e)
         {
-            // Removing from failedRecs.Items while a foreach walks it changes the collection
-            // during the loop.
-            foreach (ListViewItem item in failedRecs.Items)
+            // The loop walks a copy, since it removes items from failedRecs.Items.
+            foreach (ListViewItem item in new ArrayList(failedRecs.Items))
             {
                 if (item.Checked)
                 {
@@ -640,14 +639,13 @@ namespace ISOBurner
 
                 audioType sourceAudioType = downloadAudioType;
 
-                if (downloadAudioType != selectedAudioType)
+                if (downloadAudioType == audioType.spx && downloadAudioType != selectedAudioType)
                 {
                     ProcessStartInfo info;
                     String encryptArgs = String.Empty;
                     // Each pass steps one format along the spx -> wav -> mp3 chain; the break at
-                    // the bottom stops once the selected type is reached. If the selected type
-                    // cannot be reached by stepping forward from the downloaded one, the loop has
-                    // no other exit.
+                    // the bottom stops once the selected type is reached. Only a Speex download is
+                    // converted, as in webClient_downloadFileCompleted, so the loop always ends.
                     while (sourceAudioType != selectedAudioType)
                     {
                         if (sourceAudioType == audioType.spx)
@@ -664,13 +662,13 @@ namespace ISOBurner
                         {
                             string speexdArgs = $" --stereo \"{sourceFilePath}.spx\" \"{sourceFilePath}.wav\"";
                             Logger.log(this.GetType().Name, MethodInfo.GetCurrentMethod().Name, "Converting to WAV: \"" + advancedPlayerFolder + "speexdec.exe\" " + speexdArgs);
-                            info = new ProcessStartInfo("\"" + advancedPlayerFolder + "speexdec.exe\"", speexdArgs);
+                            info = new ProcessStartInfo(advancedPlayerFolder + "speexdec.exe", speexdArgs);
                         }
                         else
                         {
                             // convert the WAV to MP3
                             string lameArgs = $" -h --tg 101 {encryptArgs} \"{sourceFilePath}.wav\" \"{sourceFilePath}.mp3\"";
-                            info = new ProcessStartInfo("\"" + advancedPlayerFolder + "lame.exe\"", lameArgs);
+                            info = new ProcessStartInfo(advancedPlayerFolder + "lame.exe", lameArgs);
                             Logger.log(this.GetType().Name, MethodInfo.GetCurrentMethod().Name, "Converting to MP3: \"" + advancedPlayerFolder + "lame.exe\" " + lameArgs);
                         }
                         info.RedirectStandardOutput = true;

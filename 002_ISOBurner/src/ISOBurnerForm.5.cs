@@ -58,7 +58,7 @@ namespace ISOBurner
         {
             if (discList.SelectedItems.Count > 0)
             {
-                int diskKey = discList.SelectedIndices[0];
+                int diskKey = discList.SelectedIndices[0] + 1; // discs keys are 1-based
                 long diskSize = long.Parse(discs[diskKey].Tag.ToString());
                 if (diskKey == 1)
                 {

@@ -225,6 +225,7 @@ namespace ISOBurner
             this._backgroundWorkerErase.WorkerReportsProgress = true;
             this._backgroundWorkerErase.DoWork += new System.ComponentModel.DoWorkEventHandler(this.backgroundWorkerErase_DoWork);
             this._backgroundWorkerErase.ProgressChanged += new System.ComponentModel.ProgressChangedEventHandler(this.backgroundWorkerErase_ProgressChanged);
+            this._backgroundWorkerErase.RunWorkerCompleted += new System.ComponentModel.RunWorkerCompletedEventHandler(this._backgroundWorkerErase_RunWorkerCompleted);
             // 
             // helpProvider1
             // 

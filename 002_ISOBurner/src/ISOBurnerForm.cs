@@ -63,7 +63,8 @@ namespace ISOBurner
 
         // The player goes onto each disc: the first three at its root, the rest in lib/.
         private static string advancedPlayerFolder = string.Empty;
-        private static List<string> advancedPlayerFiles = new List<string> { "Playback.exe", "Playback.exe.config", "autorun.inf", "ColorSlider.dll", "WMPLib.dll", "speexdec.exe" };
+        private static List<string> advancedPlayerFiles = new List<string> { "Playback.exe", "Playback.exe.config", "autorun.inf", "ColorSlider.dll", "WMPLib.dll", "speexdec.exe",
+            "System.Resources.Extensions.dll", "System.Memory.dll", "System.Buffers.dll", "System.Runtime.CompilerServices.Unsafe.dll" };
         private static List<string> advancedPlayerFilesForLocalSave = advancedPlayerFiles;
         private static long advancedPlayerFilesSize = 0;
         private static string supplementalFilesFolder = string.Empty;
@@ -695,6 +696,10 @@ namespace ISOBurner
             }
 
             playlistfile.Close();
+            if (createIndexHtml(csnList, targetFolder))
+            {
+                repositoryAddFile(targetFolder + Path.DirectorySeparatorChar + "index.html");
+            }
             CreateFileImage();
             return true;
         }

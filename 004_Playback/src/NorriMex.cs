@@ -69,7 +69,7 @@ namespace Playback
         private void btClose_Click(object sender, EventArgs e)
         {
             playTimer.Stop();
-            Application.Exit();
+            Close(); // raises FormClosed, which removes the decode cache; Mono's Application.Exit does not
         }
 
         private void btSelectAudio_Click(object sender, EventArgs e)

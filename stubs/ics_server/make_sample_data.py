@@ -59,10 +59,11 @@ def main():
                     'dialed_number=' + call[5], 'station_id=' + call[6], 'speex_params=8000']
         subprocess.run(['speexenc', '--quiet'] + sum((['--comment', c] for c in comments), []) + [base + '.wav', base + '.spx'], check=True)
         subprocess.run(['lame', '--quiet', base + '.wav', base + '.mp3'], check=True)
-        records.append(cdr(call[0], dest(call), '{base}/recording?dest=' + dest(call), ['spx', 'wav', 'mp3'],
+        # the last call is offered as mp3 only, so its annotation (preamble) is fetched too
+        records.append(cdr(call[0], dest(call), '{base}/recording?dest=' + dest(call), ['mp3'] if n == len(CALLS) - 1 else ['spx', 'wav', 'mp3'],
                            annotations='{base}/annotation?id=' + call[0]))
     write_wav(os.path.join(annotations, 'preamble.wav'), 0.5, 800)
-    subprocess.run(['lame', '--quiet', os.path.join(annotations, 'preamble.wav'), os.path.join(annotations, CALLS[0][0] + '.mp3')], check=True)
+    subprocess.run(['lame', '--quiet', os.path.join(annotations, 'preamble.wav'), os.path.join(annotations, CALLS[-1][0] + '.mp3')], check=True)
     os.remove(os.path.join(annotations, 'preamble.wav'))
 
     records.append(cdr('100004', '../100004_D4567_20260108_131800_5554567890_ST04', '{base}/recording?dest=100004', ['spx']))

@@ -22,7 +22,7 @@ namespace Firecracker.Tests
         /// <summary>Caption and text of every message box answered, in order.</summary>
         public static readonly List<string> Messages = new List<string>();
 
-        /// <summary>Answers for the next dialogs; a dialog with none queued gets OK (Yes for a Yes/No box).</summary>
+        /// <summary>Answers for the next dialogs (None: the answer closed it itself); a dialog with none queued gets OK (Yes for a Yes/No box).</summary>
         public static readonly Queue<Func<Form, DialogResult>> Answers = new Queue<Func<Form, DialogResult>>();
 
         private static void Start()
@@ -55,7 +55,8 @@ namespace Firecracker.Tests
                     Messages.Add(f.Text + ": " + text);
                 DialogResult answer = Answers.Count > 0 ? Answers.Dequeue()(f)
                     : Field<MessageBoxButtons>(f, "msgbox_buttons") == MessageBoxButtons.YesNo ? DialogResult.Yes : DialogResult.OK;
-                f.DialogResult = answer;
+                if (answer != DialogResult.None)
+                    f.DialogResult = answer;
             }
         }
 
@@ -68,6 +69,13 @@ namespace Firecracker.Tests
 
         public static void Run(Action a) => Run(() => { a(); return 0; });
 
+        /// <summary>Starts the action on the UI thread without waiting for it (for a call that runs a message loop of its own).</summary>
+        public static void RunAsync(Action a)
+        {
+            Run(() => 0);
+            pump.BeginInvoke(a);
+        }
+
         /// <summary>Waits, letting the UI thread work, until the condition holds on it.</summary>
         public static void WaitFor(Func<bool> condition, int seconds = 60, string what = "condition")
         {
@@ -76,6 +84,18 @@ namespace Firecracker.Tests
             {
                 if (DateTime.Now > end)
                     throw new TimeoutException("Timed out waiting for " + what + "; messages: " + string.Join(" | ", Messages));
+                Thread.Sleep(100);
+            }
+        }
+
+        /// <summary>Waits on the calling thread until the condition holds: for after Application.Exit, which ends the UI thread's loop.</summary>
+        public static void WaitOffUi(Func<bool> condition, int seconds, string what)
+        {
+            DateTime end = DateTime.Now.AddSeconds(seconds);
+            while (!condition())
+            {
+                if (DateTime.Now > end)
+                    throw new TimeoutException("Timed out waiting for " + what);
                 Thread.Sleep(100);
             }
         }
