@@ -141,8 +141,8 @@ namespace ISOBurner
                 CheckForIMAPI(ex);
             }
             initNetStatus();
-            advancedPlayerFilesSize = getAdvancedPlayerFilesInfo();
-            supplementalFilesSize = getSupplementalFilesInfo();
+            advancedPlayerFilesSize += getAdvancedPlayerFilesInfo();
+            supplementalFilesSize += getSupplementalFilesInfo();
         }
 
         protected void useDefaultProxy(ref WebClient client, string url)

@@ -19,7 +19,7 @@ namespace Firecracker.Tests
         private static Form pump;
         private static Thread thread;
 
-        /// <summary>Caption and text of every message box answered, in order.</summary>
+        /// <summary>Caption and text of every message box answered, in order ("[caption]" for other dialogs).</summary>
         public static readonly List<string> Messages = new List<string>();
 
         /// <summary>Answers for the next dialogs (None: the answer closed it itself); a dialog with none queued gets OK (Yes for a Yes/No box).</summary>
@@ -46,13 +46,12 @@ namespace Firecracker.Tests
 
         private static void AnswerDialogs()
         {
-            foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
+            // the topmost dialog only: a message box shown by a dialog is answered before the dialog
+            Form f = Application.OpenForms.Cast<Form>().LastOrDefault(form => form.Modal && form.Visible);
+            if (f != null)
             {
-                if (!f.Modal || !f.Visible)
-                    continue;
                 string text = Field<string>(f, "msgbox_text");
-                if (text != null)
-                    Messages.Add(f.Text + ": " + text);
+                Messages.Add(text != null ? f.Text + ": " + text : "[" + f.Text + "]");
                 DialogResult answer = Answers.Count > 0 ? Answers.Dequeue()(f)
                     : Field<MessageBoxButtons>(f, "msgbox_buttons") == MessageBoxButtons.YesNo ? DialogResult.Yes : DialogResult.OK;
                 if (answer != DialogResult.None)
