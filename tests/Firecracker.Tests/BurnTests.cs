@@ -125,5 +125,193 @@ namespace Firecracker.Tests
                 Assert.Equal(2, Ui.Run(() => fc.List("discList").Items.Count));
             }
         }
+
+        [Fact]
+        public void BurnWritesTheDiscsImageWhosePlayerPlaysItsPlaylist()
+        {
+            using (var fc = Downloaded("spx"))
+            {
+                fc.Click("btnDetectDisc_Click");
+                BurnSelectedDisc(fc);
+                Assert.Equal(new[] { "Are You Sure?: Are you sure you want to burn Disc ICS_Calls_1?", "Burn Complete: Burn Complete" }, Ui.Messages);
+                string root = TestEnv.NewFolder("image");
+                using (CDReader iso = Image(fc))
+                {
+                    Assert.Equal("ICS_CALLS_1", iso.VolumeLabel);
+                    Assert.Equal(new[] { Rec1 + ".spx", Rec2 + ".spx", Rec3 + ".mp3" }, Read(iso, "audio\\playlist.txt").Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries));
+                    string index = Read(iso, "index.html");
+                    Assert.Contains("<td>100001</td>", index);
+                    Assert.Contains("<td>100003</td>", index);
+                    Assert.StartsWith("CSN,Recording", Read(iso, "call_details.csv"));
+                    foreach (string file in new[] { "Playback.exe", "Playback.exe.config", "autorun.inf", "lib\\ColorSlider.dll", "lib\\WMPLib.dll", "lib\\speexdec.exe",
+                        "lib\\System.Resources.Extensions.dll", "audio\\" + Rec1 + ".spx", "audio\\" + Rec2 + ".spx", "audio\\" + Rec3 + ".mp3" })
+                    {
+                        Assert.True(iso.FileExists(file), file);
+                        string target = Path.Combine(root, file.Replace('\\', Path.DirectorySeparatorChar));
+                        Directory.CreateDirectory(Path.GetDirectoryName(target));
+                        using (Stream from = iso.OpenFile(file, FileMode.Open), to = File.Create(target))
+                            from.CopyTo(to);
+                    }
+                    foreach (string lib in new[] { "System.Memory.dll", "System.Buffers.dll", "System.Runtime.CompilerServices.Unsafe.dll" })
+                        using (Stream from = iso.OpenFile("lib\\" + lib, FileMode.Open), to = File.Create(Path.Combine(root, "lib", lib)))
+                            from.CopyTo(to);
+                    File.WriteAllText(Path.Combine(root, "audio", "playlist.txt"), Read(iso, "audio\\playlist.txt"));
+                }
+
+                // the disc's player, started as autorun.inf starts it, decodes the Speex recordings of its playlist
+                TestEnv.MakeExecutable(Path.Combine(root, "lib", "speexdec.exe"));
+                string cache = TestEnv.NewFolder("config");
+                var start = new System.Diagnostics.ProcessStartInfo("mono", "Playback.exe") { WorkingDirectory = root, UseShellExecute = false };
+                start.EnvironmentVariables["XDG_CONFIG_HOME"] = cache;
+                using (var player = System.Diagnostics.Process.Start(start))
+                {
+                    try
+                    {
+                        Ui.WaitOffUi(() => File.Exists(Path.Combine(cache, "HT", Rec2 + ".wav")), 60, "the player to decode its playlist");
+                    }
+                    finally
+                    {
+                        player.Kill();
+                    }
+                }
+            }
+        }
+
+        [Fact]
+        public void BurnCompleteSelectsTheNextDiscWhichBurnsNext()
+        {
+            long size;
+            using (var probe = new Fc()) size = OneRecordingDisc(probe);
+            using (var fc = Downloaded("wav", size))
+            {
+                fc.Click("btnDetectDisc_Click");
+                BurnSelectedDisc(fc);
+                Assert.Equal(1, Ui.Run(() => fc.List("discList").SelectedIndices[0]));
+                File.WriteAllBytes(fc.Disc, new byte[0]);
+                Ui.ClearMessages();
+                BurnSelectedDisc(fc);
+                Assert.Equal("Are You Sure?: Are you sure you want to burn Disc ICS_Calls_2?", Ui.Messages[0]);
+                using (CDReader iso = Image(fc))
+                {
+                    Assert.Equal("ICS_CALLS_2", iso.VolumeLabel);
+                    Assert.Equal(new[] { Rec2 + ".wav", Rec3 + ".mp3" }, Read(iso, "audio\\playlist.txt").Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries));
+                }
+            }
+        }
+
+        [Fact]
+        public void BurnRefusesWithoutADiscSelectedAnEmptyDiscAndAnOverfullDisc()
+        {
+            long size;
+            using (var probe = new Fc()) size = OneRecordingDisc(probe);
+            using (var fc = Downloaded("wav", size))
+            {
+                fc.Click("btnDetectDisc_Click");
+                fc.Click("addBtn_Click");
+                Ui.ClearMessages();
+                Ui.Run(() => fc.List("discList").SelectedItems.Clear());
+                fc.Click("burnButton_Click");
+                Ui.Run(() => fc.List("discList").Items[2].Selected = true);
+                fc.Click("burnButton_Click");
+                Ui.Run(() => { ListView disc2 = fc.Get<System.Collections.Generic.Dictionary<int, ListView>>("discs")[2]; foreach (ListViewItem i in disc2.Items) i.Selected = true;
+                    Ui.Call(fc.Form, "listView_DragDrop", fc.List("callRecs"), new DragEventArgs(new DataObject(disc2.SelectedItems), 0, 0, 0, DragDropEffects.Move, DragDropEffects.Move)); });
+                Ui.Run(() => fc.List("discList").Items[0].Selected = true);
+                fc.Click("burnButton_Click");
+                Assert.Equal(new[] { "Which Disc?: No disc selected.  Please select a disc, then press the Burn Button.",
+                    "Nothing to Burn: No call records on this disc.  Drag and drop call records to the disc before pressing the Burn Button.",
+                    "Disc Size Exceeded: Disc size exceeded.  Moves some files off this disc and try again." }, Ui.Messages);
+                Assert.Equal(0, new FileInfo(fc.Disc).Length);
+
+                File.Delete(fc.Disc);
+                Ui.ClearMessages();
+                fc.Click("burnButton_Click");
+                Assert.StartsWith("No Disc: Tray is not closed OR no disc detected", Ui.Messages.Single());
+            }
+        }
+
+        [Fact]
+        public void ExpressBurnBurnsRightAfterTheDownload()
+        {
+            IcsServer.Start();
+            string missing = Path.Combine(IcsServer.Data, "recordings", "100008_G7890_20260111_162100_5557890123_ST08");
+            foreach (string type in new[] { ".spx", ".wav", ".mp3" })
+                File.Copy(Path.Combine(IcsServer.Data, "recordings", Rec1 + type), missing + type);
+            try
+            {
+                using (var fc = new Fc())
+                {
+                    Ui.Run(() => fc.Get<ToolStripMenuItem>("expressBurnMenuItem").PerformClick());
+                    fc.Download("mp3", wait: false);
+                    Ui.WaitFor(() => Ui.Messages.Any(m => m.StartsWith("Burn Complete")), 120, "the express burn");
+                    using (CDReader iso = Image(fc))
+                        Assert.True(iso.FileExists("audio\\100008_G7890_20260111_162100_5557890123_ST08.mp3"));
+                }
+            }
+            finally
+            {
+                foreach (string type in new[] { ".spx", ".wav", ".mp3" })
+                    File.Delete(missing + type);
+            }
+        }
+
+        [Fact]
+        public void DiscMenuEjectsClosesTheTrayAndErases()
+        {
+            using (var fc = new Fc())
+            {
+                File.WriteAllText(fc.Disc, "written");
+                fc.Menu("closeTrayToolStripMenuItem");
+                Assert.Equal("written", File.ReadAllText(fc.Disc));
+                fc.Menu("quickFormatToolStripMenuItem");
+                Ui.WaitFor(() => fc.Text("message").StartsWith("Formatting"), 30, "the erase");
+                Assert.Equal(0, new FileInfo(fc.Disc).Length);
+                Assert.Empty(Ui.Messages);
+
+                Ui.Answers.Enqueue(box => DialogResult.No);
+                fc.Menu("quickFormatToolStripMenuItem");
+                Assert.Equal("Disc Is Empty: The disk is already blank; do you want to continue?", Ui.Messages.Single());
+
+                fc.Menu("ejectToolStripMenuItem");
+                Assert.False(File.Exists(fc.Disc));
+                Assert.Equal("Unknown media type", fc.Text("discType"));
+            }
+        }
+
+        [Fact]
+        public void PlayFilesStartsThePlayerOnTheDownloadedCalls()
+        {
+            using (var fc = Downloaded("spx"))
+            {
+                // Play Files writes its playlist under $TEMP/ICS/Firecracker, the product's own name, which the test process does not have
+                string ics = Path.GetDirectoryName(Path.GetDirectoryName(fc.WorkingFolder));
+                if (!Directory.Exists(Path.Combine(ics, "Firecracker")))
+                    System.Diagnostics.Process.Start("ln", string.Format("-s \"{0}\" \"{1}\"", Path.GetDirectoryName(fc.WorkingFolder), Path.Combine(ics, "Firecracker"))).WaitForExit();
+                string cache = TestEnv.NewFolder("config");
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", cache);
+                fc.Menu("playToolStripMenuItem");
+                Assert.Empty(Ui.Messages);
+                Assert.Equal(new[] { Rec1 + ".spx", Rec2 + ".spx", Rec3 + ".mp3" }, File.ReadAllLines(Path.Combine(fc.WorkingFolder, "playlist.txt")));
+                try
+                {
+                    Ui.WaitOffUi(() => File.Exists(Path.Combine(cache, "HT", Rec1 + ".wav")), 60, "the player to decode the calls");
+                }
+                finally
+                {
+                    foreach (string pid in Directory.GetDirectories("/proc").Select(Path.GetFileName).Where(p => p.All(char.IsDigit)))
+                        try { if (File.ReadAllText("/proc/" + pid + "/cmdline").Contains("Playback.exe")) System.Diagnostics.Process.GetProcessById(int.Parse(pid)).Kill(); } catch (Exception) { }
+                }
+            }
+        }
+
+        [Fact]
+        public void HelpShowsAboutAndSaysWhenTheHelpDocumentIsMissing()
+        {
+            using (var fc = new Fc())
+            {
+                fc.Menu("aboutToolStripMenuItem");
+                fc.Menu("helpDocumentToolStripMenuItem");
+                Assert.Equal(new[] { "[About " + Application.ProductName + "]", ": Sorry, but the Help Document is missing. Please call QuariRix." }, Ui.Messages);
+            }
+        }
     }
 }

@@ -8,7 +8,7 @@ namespace Firecracker.Tests
     /// <summary>A Firecracker window started in the test process as the handler starts it, with its own install folder, temp folder and drive.</summary>
     public class Fc : IDisposable
     {
-        private static readonly string[] InstallFiles = { "config.xml", "Playback.exe", "Playback.exe.config", "autorun.inf", "ColorSlider.dll", "WMPLib.dll", "speexdec.exe", "lame.exe",
+        private static readonly string[] InstallFiles = { "config.xml", "Playback.exe", "Playback.exe.config", "autorun.inf", "ColorSlider.dll", "WMPLib.dll", "speexdec.exe", "lame.exe", "lib/speexdec.exe",
             "System.Resources.Extensions.dll", "System.Memory.dll", "System.Buffers.dll", "System.Runtime.CompilerServices.Unsafe.dll" };
 
         public readonly Form Form;
@@ -38,10 +38,12 @@ namespace Firecracker.Tests
         public static string NewInstall()
         {
             string install = TestEnv.NewFolder("install") + Path.DirectorySeparatorChar;
+            Directory.CreateDirectory(install + "lib");
             foreach (string file in InstallFiles)
                 File.Copy(Path.Combine(TestEnv.BinFolder, file), install + file);
             TestEnv.MakeExecutable(install + "speexdec.exe");
             TestEnv.MakeExecutable(install + "lame.exe");
+            TestEnv.MakeExecutable(install + "lib/speexdec.exe");
             return install;
         }
 
@@ -57,7 +59,7 @@ namespace Firecracker.Tests
         public void Menu(string item) => Ui.Run(() => Ui.Field<ToolStripMenuItem>(Form, item).PerformClick());
 
         /// <summary>Answers the audio type prompt with the type and button given, then waits for the downloads to end.</summary>
-        public void Download(string type, DialogResult button = DialogResult.OK, bool annotations = false)
+        public void Download(string type, DialogResult button = DialogResult.OK, bool annotations = false, bool wait = true)
         {
             Ui.Answers.Enqueue(prompt =>
             {
@@ -69,7 +71,7 @@ namespace Firecracker.Tests
                 return button;
             });
             Click("changeAudioTypeBtn_Click");
-            if (button == DialogResult.OK)
+            if (button == DialogResult.OK && wait)
                 Ui.WaitFor(() => Text("message").StartsWith("Download Complete") || Text("message").StartsWith("Some Call Records failed"), 120, "the downloads");
         }
 
