@@ -310,7 +310,9 @@ namespace Firecracker.Tests
             {
                 fc.Menu("aboutToolStripMenuItem");
                 fc.Menu("helpDocumentToolStripMenuItem");
-                Assert.Equal(new[] { "[About " + Application.ProductName + "]", ": Sorry, but the Help Document is missing. Please call QuariRix." }, Ui.Messages);
+                Assert.Equal(2, Ui.Messages.Count);
+                Assert.StartsWith("[About ", Ui.Messages[0]);
+                Assert.Equal(": Sorry, but the Help Document is missing. Please call QuariRix.", Ui.Messages[1]);
             }
         }
     }

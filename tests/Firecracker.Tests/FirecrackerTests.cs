@@ -55,7 +55,7 @@ namespace Firecracker.Tests
             finally
             {
                 foreach (var p in System.Diagnostics.Process.GetProcesses().Where(p => { try { return p.ProcessName.Contains("mono") && p.MainModule != null; } catch { return false; } }))
-                    if (File.Exists("/proc/" + p.Id + "/cmdline") && File.ReadAllText("/proc/" + p.Id + "/cmdline").Contains("firecracker.exe"))
+                    if (File.Exists("/proc/" + p.Id + "/cmdline") && File.ReadAllText("/proc/" + p.Id + "/cmdline").Contains(IcsServer.ManifestUrl))
                         p.Kill();
             }
         }
