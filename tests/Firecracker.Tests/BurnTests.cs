@@ -44,11 +44,14 @@ namespace Firecracker.Tests
                 return reader.ReadToEnd();
         }
 
-        /// <summary>A disc size that holds the player files and about one WAV recording, in bytes.</summary>
-        private static long OneRecordingDisc(Fc fc)
+        /// <summary>Records downloaded as WAV and detected on a blank disc that holds the player files and about one recording: disc 1 gets Rec1, disc 2 the others.</summary>
+        private static Fc SplitOverTwoDiscs()
         {
-            long player = Directory.GetFiles(fc.Install).Where(f => !f.EndsWith("config.xml") && !f.EndsWith("lame.exe")).Sum(f => new FileInfo(f).Length);
-            return (player + 45000) * 5 / 4 + 4096;
+            string install = Fc.NewInstall();
+            long player = Directory.GetFiles(install).Where(f => !f.EndsWith("config.xml") && !f.EndsWith("lame.exe")).Sum(f => new FileInfo(f).Length);
+            Fc fc = Downloaded("wav", (player + 45000) * 5 / 4 + 4096);
+            fc.Click("btnDetectDisc_Click");
+            return fc;
         }
 
         [Fact]
@@ -71,11 +74,8 @@ namespace Firecracker.Tests
         [Fact]
         public void DetectWithABlankDiscSplitsTheRecordsOverDiscsBySize()
         {
-            long size;
-            using (var probe = new Fc()) size = OneRecordingDisc(probe);
-            using (var fc = Downloaded("wav", size))
+            using (var fc = SplitOverTwoDiscs())
             {
-                fc.Click("btnDetectDisc_Click");
                 Assert.Empty(Ui.Messages);
                 Assert.Equal(new[] { Rec1 }, OnDisc(fc, 1));
                 Assert.Equal(new[] { Rec2, Rec3 }, OnDisc(fc, 2));
@@ -180,11 +180,8 @@ namespace Firecracker.Tests
         [Fact]
         public void BurnCompleteSelectsTheNextDiscWhichBurnsNext()
         {
-            long size;
-            using (var probe = new Fc()) size = OneRecordingDisc(probe);
-            using (var fc = Downloaded("wav", size))
+            using (var fc = SplitOverTwoDiscs())
             {
-                fc.Click("btnDetectDisc_Click");
                 BurnSelectedDisc(fc);
                 Assert.Equal(1, Ui.Run(() => fc.List("discList").SelectedIndices[0]));
                 File.WriteAllBytes(fc.Disc, new byte[0]);
@@ -202,11 +199,8 @@ namespace Firecracker.Tests
         [Fact]
         public void BurnRefusesWithoutADiscSelectedAnEmptyDiscAndAnOverfullDisc()
         {
-            long size;
-            using (var probe = new Fc()) size = OneRecordingDisc(probe);
-            using (var fc = Downloaded("wav", size))
+            using (var fc = SplitOverTwoDiscs())
             {
-                fc.Click("btnDetectDisc_Click");
                 fc.Click("addBtn_Click");
                 Ui.ClearMessages();
                 Ui.Run(() => fc.List("discList").SelectedItems.Clear());
