@@ -64,7 +64,7 @@ namespace Firecracker.Tests
         public void SelectedFilesAreAddedAndPlay() => Scenario.Run(MediaFolder(false), nameof(PlaybackTests), nameof(SelectFiles));
 
         [Fact]
-        public void CloseRemovesTheDecodeCache() => Scenario.Run(MediaFolder(true), nameof(PlaybackTests), nameof(Close));
+        public void DraggingTheHeaderMovesTheWindowAndCloseRemovesTheCache() => Scenario.Run(MediaFolder(true), nameof(PlaybackTests), nameof(MoveAndClose));
 
         // --- the scenarios, run in the player's own process ---
 
@@ -184,9 +184,31 @@ namespace Firecracker.Tests
             Assert.Equal(Path.Combine(Folder, Wav), Ui.Run(() => (string)Player.URL));
         }
 
-        public void Close()
+        public void MoveAndClose()
         {
-            Start();
+            // a window manager makes the player the active window, as on a desktop
+            using (Process windowManager = Process.Start(new ProcessStartInfo("openbox") { UseShellExecute = false, RedirectStandardError = true }))
+            {
+                try
+                {
+                    Start();
+                    Ui.WaitFor(() => { form.Activate(); return Form.ActiveForm == form; }, 30, "the player to be active");
+                    System.Drawing.Point before = Ui.Run(() => form.Location);
+                    Ui.Run(() =>
+                    {
+                        Cursor.Position = new System.Drawing.Point(before.X + 50, before.Y + 10);
+                        Ui.Call(form, "WinHead_MouseDown", form, new MouseEventArgs(MouseButtons.Left, 1, 50, 10, 0));
+                        Cursor.Position = new System.Drawing.Point(before.X + 90, before.Y + 40);
+                        Ui.Call(form, "WinHead_MouseMove", form, new MouseEventArgs(MouseButtons.None, 0, 90, 40, 0));
+                        Ui.Call(form, "WinHead_MouseUp", form, new MouseEventArgs(MouseButtons.Left, 0, 90, 40, 0));
+                    });
+                    Ui.WaitFor(() => form.Location == new System.Drawing.Point(before.X + 40, before.Y + 30), 10, "the window to move");
+                }
+                finally
+                {
+                    windowManager.Kill();
+                }
+            }
             Assert.True(Directory.Exists(Cache));
             Ui.RunAsync(() => Ui.Click(form, "btClose_Click"));
             Ui.WaitOffUi(() => !Directory.Exists(Cache), 30, "the cache to go");
