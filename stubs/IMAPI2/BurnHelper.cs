@@ -81,35 +81,19 @@ namespace FileImage
             image.Stat(out System.Runtime.InteropServices.ComTypes.STATSTG stat, 1);
             if (stat.cbSize > TotalSectorsOnMedia(recorder) * SectorSize) throw iErrors.Raise(iErrors.E_TOO_LARGE);
 
-            byte[] buffer = new byte[64 * SectorSize];
-            IntPtr read = Marshal.AllocHGlobal(sizeof(int));
-            try
-            {
-                using (FileStream disc = File.OpenWrite(recorder.DiscFile))
+            int lastPct = -1;
+            using (FileStream disc = File.OpenWrite(recorder.DiscFile))
+                ComStream.Copy(image, disc, written =>
                 {
-                    long written = 0;
-                    int lastPct = -1;
-                    while (true)
+                    int pct = stat.cbSize > 0 ? (int)(written * 98 / stat.cbSize) : 98;
+                    if (pct != lastPct)
                     {
-                        image.Read(buffer, buffer.Length, read);
-                        int n = Marshal.ReadInt32(read);
-                        if (n <= 0) break;
-                        disc.Write(buffer, 0, n);
-                        written += n;
-                        int pct = stat.cbSize > 0 ? (int)(written * 98 / stat.cbSize) : 98;
-                        if (pct != lastPct)
-                        {
-                            worker.ReportProgress(pct, string.Format("Writing: {0}% ({1:#,0} of {2:#,0} bytes)", pct, written, stat.cbSize));
-                            lastPct = pct;
-                        }
-                        if (worker.CancellationPending) throw iErrors.Raise(iErrors.E_CANCELLED);
+                        worker.ReportProgress(pct, string.Format("Writing: {0}% ({1:#,0} of {2:#,0} bytes)", pct, written, stat.cbSize));
+                        lastPct = pct;
                     }
-                }
-            }
-            finally
-            {
-                Marshal.FreeHGlobal(read);
-            }
+                    if (worker.CancellationPending) throw iErrors.Raise(iErrors.E_CANCELLED);
+                    return true;
+                });
             worker.ReportProgress(99, "Closing disc...");
             worker.ReportProgress(100, "Disc closed.");
             return 0;

@@ -113,6 +113,29 @@ namespace FileImage
             finally { Marshal.Release(p); }
         }
 
+        /// <summary>Copies a COM stream to a stream; after each chunk keepGoing gets the bytes written so far and may stop the copy.</summary>
+        public static void Copy(IStream source, Stream target, Func<long, bool> keepGoing)
+        {
+            byte[] buffer = new byte[1 << 17];
+            IntPtr read = Marshal.AllocHGlobal(sizeof(int));
+            try
+            {
+                long written = 0;
+                do
+                {
+                    source.Read(buffer, buffer.Length, read);
+                    int n = Marshal.ReadInt32(read);
+                    if (n <= 0) break;
+                    target.Write(buffer, 0, n);
+                    written += n;
+                } while (keepGoing(written));
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(read);
+            }
+        }
+
         public void Read(byte[] pv, int cb, IntPtr pcbRead)
         {
             int total = 0, n;
@@ -161,25 +184,9 @@ namespace OpticalImage
 
         public void Write(IStream data)
         {
-            byte[] buffer = new byte[1 << 16];
-            IntPtr read = Marshal.AllocHGlobal(sizeof(int));
-            try
-            {
-                using (FileStream iso = File.Create(isoPath))
-                {
-                    while (!Cancel)
-                    {
-                        data.Read(buffer, buffer.Length, read);
-                        int n = Marshal.ReadInt32(read);
-                        if (n <= 0) break;
-                        iso.Write(buffer, 0, n);
-                    }
-                }
-            }
-            finally
-            {
-                Marshal.FreeHGlobal(read);
-            }
+            using (FileStream iso = File.Create(isoPath))
+                if (!Cancel)
+                    FileImage.ComStream.Copy(data, iso, written => !Cancel);
         }
 
         public void Dispose() { }

@@ -28,7 +28,7 @@ namespace Firecracker.Tests
         }
 
         private static string[] Percentages(Fc fc) => Ui.Run(() => fc.List("discList").Items.Cast<ListViewItem>().Select(i => i.SubItems[1].Text).ToArray());
-        private static string[] OnDisc(Fc fc, int disc) => Ui.Run(() => fc.Get<System.Collections.Generic.Dictionary<int, ListView>>("discs")[disc].Items.Cast<ListViewItem>().Select(i => i.Text).ToArray());
+        private static string[] OnDisc(Fc fc, int disc) => Ui.Run(() => fc.DiscRecords(disc).Items.Cast<ListViewItem>().Select(i => i.Text).ToArray());
 
         private static void BurnSelectedDisc(Fc fc)
         {
@@ -108,10 +108,10 @@ namespace Firecracker.Tests
 
                 // drag a record from disc 1 to disc 2: the sizes follow it
                 string before = Percentages(fc)[1];
-                Ui.Run(() => { ListView disc1 = fc.List("callRecs"); disc1.Items[0].Selected = true; Ui.Call(fc.Form, "listView_DragDrop", fc.Get<System.Collections.Generic.Dictionary<int, ListView>>("discs")[2], new DragEventArgs(new DataObject(disc1.SelectedItems), 0, 0, 0, DragDropEffects.Move, DragDropEffects.Move)); });
+                Ui.Run(() => { ListView disc1 = fc.List("callRecs"); disc1.Items[0].Selected = true; Ui.Call(fc.Form, "listView_DragDrop", fc.DiscRecords(2), Fc.Drag(disc1)); });
                 Assert.Equal(new[] { Rec1 }, OnDisc(fc, 2));
                 Assert.NotEqual(before, Percentages(fc)[1]);
-                Ui.Run(() => Ui.Call(fc.Form, "listView_Click", fc.Get<System.Collections.Generic.Dictionary<int, ListView>>("discs")[2], EventArgs.Empty));
+                Ui.Run(() => Ui.Call(fc.Form, "listView_Click", fc.DiscRecords(2), EventArgs.Empty));
                 Assert.Equal(1, Ui.Run(() => fc.List("discList").SelectedIndices[0]));
 
                 // delete: not disc 1, not a disc holding records; an empty disc goes
@@ -207,8 +207,8 @@ namespace Firecracker.Tests
                 fc.Click("burnButton_Click");
                 Ui.Run(() => fc.List("discList").Items[2].Selected = true);
                 fc.Click("burnButton_Click");
-                Ui.Run(() => { ListView disc2 = fc.Get<System.Collections.Generic.Dictionary<int, ListView>>("discs")[2]; foreach (ListViewItem i in disc2.Items) i.Selected = true;
-                    Ui.Call(fc.Form, "listView_DragDrop", fc.List("callRecs"), new DragEventArgs(new DataObject(disc2.SelectedItems), 0, 0, 0, DragDropEffects.Move, DragDropEffects.Move)); });
+                Ui.Run(() => { ListView disc2 = fc.DiscRecords(2); foreach (ListViewItem i in disc2.Items) i.Selected = true;
+                    Ui.Call(fc.Form, "listView_DragDrop", fc.List("callRecs"), Fc.Drag(disc2)); });
                 Ui.Run(() => fc.List("discList").Items[0].Selected = true);
                 fc.Click("burnButton_Click");
                 Assert.Equal(new[] { "Which Disc?: No disc selected.  Please select a disc, then press the Burn Button.",
@@ -291,8 +291,7 @@ namespace Firecracker.Tests
                 }
                 finally
                 {
-                    foreach (string pid in Directory.GetDirectories("/proc").Select(Path.GetFileName).Where(p => p.All(char.IsDigit)))
-                        try { if (File.ReadAllText("/proc/" + pid + "/cmdline").Contains("Playback.exe")) System.Diagnostics.Process.GetProcessById(int.Parse(pid)).Kill(); } catch (Exception) { }
+                    TestEnv.KillProcesses("Playback.exe");
                 }
             }
         }

@@ -8,8 +8,10 @@ namespace Firecracker.Tests
     /// <summary>A Firecracker window started in the test process as the handler starts it, with its own install folder, temp folder and drive.</summary>
     public class Fc : IDisposable
     {
-        private static readonly string[] InstallFiles = { "config.xml", "Playback.exe", "Playback.exe.config", "autorun.inf", "ColorSlider.dll", "WMPLib.dll", "speexdec.exe", "lame.exe", "lib/speexdec.exe",
-            "System.Resources.Extensions.dll", "System.Memory.dll", "System.Buffers.dll", "System.Runtime.CompilerServices.Unsafe.dll" };
+        /// <summary>The player files Firecracker puts on each disc, then its config, its encoder and the player's decoder.</summary>
+        private static readonly string[] InstallFiles = ((System.Collections.Generic.List<string>)Type.GetType("ISOBurner.ISOBurnerForm, firecracker")
+            .GetField("advancedPlayerFiles", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null))
+            .Concat(new[] { "config.xml", "lame.exe", "lib/speexdec.exe" }).ToArray();
 
         public readonly Form Form;
         public readonly string Install, Temp, Drive;
@@ -49,6 +51,13 @@ namespace Firecracker.Tests
 
         public string Disc => Path.Combine(Drive, "disc");
         public string WorkingFolder => CommonUtils.GlobalVariables.workingFolder;
+
+        /// <summary>The record list of disc N (disc 1 is callRecs).</summary>
+        public ListView DiscRecords(int number) => Get<System.Collections.Generic.Dictionary<int, ListView>>("discs")[number];
+
+        /// <summary>What a drag of a list's selected records carries to the drop handler.</summary>
+        public static DragEventArgs Drag(ListView from) =>
+            new DragEventArgs(new DataObject(from.SelectedItems), 0, 0, 0, DragDropEffects.Move, DragDropEffects.Move);
 
         public T Get<T>(string field) => Ui.Run(() => Ui.Field<T>(Form, field));
         public ListView List(string name) => Get<ListView>(name);

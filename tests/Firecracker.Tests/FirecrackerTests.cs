@@ -16,9 +16,6 @@ namespace Firecracker.Tests
 
         public FirecrackerTests() { TestEnv.Init(); }
 
-        private static DragEventArgs Drag(ListView from) =>
-            new DragEventArgs(new DataObject(from.SelectedItems), 0, 0, 0, DragDropEffects.Move, DragDropEffects.Move);
-
         private static byte[] ServerFile(string folder, string name) => File.ReadAllBytes(Path.Combine(IcsServer.Data, folder, name));
 
         [Fact]
@@ -42,10 +39,7 @@ namespace Firecracker.Tests
             string temp = TestEnv.NewFolder("temp");
             Environment.SetEnvironmentVariable("ICS", TestEnv.BinFolder + Path.DirectorySeparatorChar);
             Environment.SetEnvironmentVariable("TEMP", temp);
-            Type program = Type.GetType("ICSProtocolHandler.Program, ICSProtocolHandler");
-            program.GetField("swLog", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
-            Ui.Run(() => program.GetMethod("Main", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)
-                .Invoke(null, new object[] { new[] { "ics://burner/bob/key/" + IcsServer.ManifestUrl } }));
+            TestEnv.RunHandler("ics://burner/bob/key/" + IcsServer.ManifestUrl);
             string firecracker = Path.Combine(temp, "ICS", "Firecracker");
             try
             {
@@ -54,9 +48,7 @@ namespace Firecracker.Tests
             }
             finally
             {
-                foreach (var p in System.Diagnostics.Process.GetProcesses().Where(p => { try { return p.ProcessName.Contains("mono") && p.MainModule != null; } catch { return false; } }))
-                    if (File.Exists("/proc/" + p.Id + "/cmdline") && File.ReadAllText("/proc/" + p.Id + "/cmdline").Contains(IcsServer.ManifestUrl))
-                        p.Kill();
+                TestEnv.KillProcesses(IcsServer.ManifestUrl);
             }
         }
 
@@ -167,11 +159,11 @@ namespace Firecracker.Tests
 
                 // drag one failed record to the skipped list and back
                 Ui.Run(() => fc.List("failedRecs").Items[0].Selected = true);
-                Ui.Run(() => Ui.Call(fc.Form, "skippedRecs_DragDrop", fc.List("skippedRecs"), Drag(fc.List("failedRecs"))));
+                Ui.Run(() => Ui.Call(fc.Form, "skippedRecs_DragDrop", fc.List("skippedRecs"), Fc.Drag(fc.List("failedRecs"))));
                 Assert.Equal(new[] { Rec2, Rec3, Missing }, fc.Names("failedRecs"));
                 Assert.Contains(Rec1, fc.Names("skippedRecs"));
                 Ui.Run(() => fc.List("skippedRecs").Items.Cast<ListViewItem>().Last(i => i.Text == Rec1).Selected = true);
-                Ui.Run(() => Ui.Call(fc.Form, "failedRecs_DragDrop", fc.List("failedRecs"), Drag(fc.List("skippedRecs"))));
+                Ui.Run(() => Ui.Call(fc.Form, "failedRecs_DragDrop", fc.List("failedRecs"), Fc.Drag(fc.List("skippedRecs"))));
                 Assert.Equal(4, fc.Names("failedRecs").Length);
 
                 fc.Click("selectAll_Click");

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using Microsoft.Win32;
 using Xunit;
 
@@ -27,11 +26,9 @@ namespace Firecracker.Tests
 
         private string RunHandler(string link, bool setIcs = true)
         {
-            Type program = Type.GetType("ICSProtocolHandler.Program, ICSProtocolHandler");
-            program.GetField("swLog", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             Environment.SetEnvironmentVariable("ICS", setIcs ? ics : null);
             Environment.SetEnvironmentVariable("TEMP", temp);
-            Ui.Run(() => program.GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { new[] { link } }));
+            TestEnv.RunHandler(link);
             string[] logs = Directory.Exists(Path.Combine(temp, "ICS")) ? Directory.GetFiles(Path.Combine(temp, "ICS"), "ProtocolHandler.*.log") : new string[0];
             return logs.Length == 1 ? File.ReadAllText(logs[0]) : string.Empty;
         }

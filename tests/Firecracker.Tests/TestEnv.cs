@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 
 namespace Firecracker.Tests
 {
@@ -22,6 +24,21 @@ namespace Firecracker.Tests
             string folder = Path.Combine(Root, name + "-" + Guid.NewGuid().ToString("N").Substring(0, 6));
             Directory.CreateDirectory(folder);
             return folder;
+        }
+
+        /// <summary>Runs the ics:// handler's Main on the UI thread, as a browser starts it for a link (its log writer reset, as in a new process).</summary>
+        public static void RunHandler(string link)
+        {
+            Type program = Type.GetType("ICSProtocolHandler.Program, ICSProtocolHandler");
+            program.GetField("swLog", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            Ui.Run(() => program.GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { new[] { link } }));
+        }
+
+        /// <summary>Ends the processes whose command line holds the text.</summary>
+        public static void KillProcesses(string commandLine)
+        {
+            foreach (string pid in Directory.GetDirectories("/proc").Select(Path.GetFileName).Where(p => p.All(char.IsDigit)))
+                try { if (File.ReadAllText("/proc/" + pid + "/cmdline").Contains(commandLine)) System.Diagnostics.Process.GetProcessById(int.Parse(pid)).Kill(); } catch (Exception) { }
         }
 
         public static void MakeExecutable(string path) => System.Diagnostics.Process.Start("chmod", "+x \"" + path + "\"").WaitForExit();

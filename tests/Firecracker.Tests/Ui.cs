@@ -76,25 +76,19 @@ namespace Firecracker.Tests
         }
 
         /// <summary>Waits, letting the UI thread work, until the condition holds on it.</summary>
-        public static void WaitFor(Func<bool> condition, int seconds = 60, string what = "condition")
-        {
-            DateTime end = DateTime.Now.AddSeconds(seconds);
-            while (!Run(condition))
-            {
-                if (DateTime.Now > end)
-                    throw new TimeoutException("Timed out waiting for " + what + "; messages: " + string.Join(" | ", Messages));
-                Thread.Sleep(100);
-            }
-        }
+        public static void WaitFor(Func<bool> condition, int seconds = 60, string what = "condition") =>
+            Wait(() => Run(condition), seconds, () => what + "; messages: " + string.Join(" | ", Messages));
 
         /// <summary>Waits on the calling thread until the condition holds: for after Application.Exit, which ends the UI thread's loop.</summary>
-        public static void WaitOffUi(Func<bool> condition, int seconds, string what)
+        public static void WaitOffUi(Func<bool> condition, int seconds, string what) => Wait(condition, seconds, () => what);
+
+        private static void Wait(Func<bool> condition, int seconds, Func<string> what)
         {
             DateTime end = DateTime.Now.AddSeconds(seconds);
             while (!condition())
             {
                 if (DateTime.Now > end)
-                    throw new TimeoutException("Timed out waiting for " + what);
+                    throw new TimeoutException("Timed out waiting for " + what());
                 Thread.Sleep(100);
             }
         }
