@@ -315,6 +315,7 @@ namespace ISOBurner
                 // disc list
                 discs.Clear();
                 discList.Items.Clear();
+                enableCallRecs = false;
             }
             if (buildCheck == DialogResult.Yes)//Download and Build were selected
             {

@@ -36,6 +36,9 @@ namespace Firecracker.Tests
             Ui.WaitFor(() => Ui.Messages.Any(m => m.StartsWith("Burn Complete")) || fc.Text("message").StartsWith("Error"), 120, "the burn");
         }
 
+        /// <summary>A click on a disc's record list, raised as the list raises it.</summary>
+        private static void ClickRecords(ListView records) => Ui.Run(() => Ui.Call(records, "OnClick", EventArgs.Empty));
+
         private static CDReader Image(Fc fc) => new CDReader(File.OpenRead(fc.Disc), true);
 
         private static string Read(CDReader iso, string path)
@@ -89,6 +92,8 @@ namespace Firecracker.Tests
         {
             using (var fc = Downloaded("wav"))
             {
+                // the download reset the disc list: a click on disc 1's records selects nothing until Detect
+                ClickRecords(fc.List("callRecs"));
                 fc.Click("btnDetectDisc_Click");
                 fc.Click("addBtn_Click");
                 fc.Click("addBtn_Click");
@@ -111,7 +116,9 @@ namespace Firecracker.Tests
                 Ui.Run(() => { ListView disc1 = fc.List("callRecs"); disc1.Items[0].Selected = true; Ui.Call(fc.Form, "listView_DragDrop", fc.DiscRecords(2), Fc.Drag(disc1)); });
                 Assert.Equal(new[] { Rec1 }, OnDisc(fc, 2));
                 Assert.NotEqual(before, Percentages(fc)[1]);
-                Ui.Run(() => Ui.Call(fc.Form, "listView_Click", fc.DiscRecords(2), EventArgs.Empty));
+                ClickRecords(fc.List("callRecs"));
+                Assert.Equal(0, Ui.Run(() => fc.List("discList").SelectedIndices[0]));
+                ClickRecords(fc.DiscRecords(2));
                 Assert.Equal(1, Ui.Run(() => fc.List("discList").SelectedIndices[0]));
 
                 // delete: not disc 1, not a disc holding records; an empty disc goes
