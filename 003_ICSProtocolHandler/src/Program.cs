@@ -69,7 +69,7 @@ namespace ICSProtocolHandler
         {
             bool hasProxy = false;
 
-            if (!uri.StartsWith("https://", StringComparison.OrdinalIgnoreCase)) { uri = "https://" + uri; }
+            if (!uri.Contains("://")) { uri = "https://" + uri; }
 
             try {
                 string proxy = WebRequest.DefaultWebProxy.GetProxy(new Uri(uri)).ToString();
@@ -141,7 +141,8 @@ namespace ICSProtocolHandler
                 registry_version = "1.0.0";
             }
             
-            if (!string.IsNullOrEmpty(registry_version) && !string.IsNullOrEmpty(target_version) && int.Parse(registry_version.Replace(".", "")) < int.Parse(target_version.Replace(".", "")))
+            Version target;
+            if (!string.IsNullOrEmpty(registry_version) && !string.IsNullOrEmpty(target_version) && (!Version.TryParse(target_version, out target) || new Version(registry_version) < target))
             {
                 log("registry version: " + registry_version);
                 DialogResult userResult = MessageBox.Show(string.Format("There is a new ICS Supplement available.{1}New version: {0}{1}Current version: {2}{1}Would you like to install the new version?", target_version, Environment.NewLine, registry_version), "New ICS Enforcer Supplement", MessageBoxButtons.YesNo, MessageBoxIcon.Information);
@@ -194,7 +195,7 @@ namespace ICSProtocolHandler
                 }
 
                 cmd = args[0].Substring(protocolName.Length).Trim(sepchar);
-                log("Request: " + args[0]);
+                log("Request: " + Regex.Replace(args[0], @"^(ics://[/\\]*burner[/\\][^/\\]*[/\\])[^/\\]*", "$1*****", RegexOptions.IgnoreCase));
                 req = new ArrayList(cmd.Split(sepchar));
                 if (req.Count < 1)
                 {
@@ -284,7 +285,7 @@ namespace ICSProtocolHandler
                                 catch (Exception e)
                                 {
                                     log("launch error " + e.ToString());
-                                    throw new Exception();
+                                    throw new Exception(e.Message);
                                 }
                             }
                             else 

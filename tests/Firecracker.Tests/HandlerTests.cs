@@ -72,16 +72,31 @@ namespace Firecracker.Tests
             string log = RunHandler("ics://burner/bob/key/http://127.0.0.1:8088/manifest?id=1");
             Assert.Equal("bob,key,http://127.0.0.1:8088/manifest?id=1,False", LaunchedWith());
             Assert.Contains("firecracker launched successfully", log);
+            Assert.Contains("Request: ics://burner/bob/*****/http://127.0.0.1:8088/manifest?id=1", log);
+            Assert.DoesNotContain("key", log);
             Assert.Empty(Ui.Messages);
         }
 
-        [Fact]
-        public void NewerTargetVersionIsOfferedAndDecliningStillStartsFirecracker()
+        [Theory]
+        [InlineData("2.1.0", "2.2.0")]
+        [InlineData("2.10.0", "3.0.0")]
+        [InlineData("2.1.0", "QA")]
+        public void NewerTargetVersionIsOfferedAndDecliningStillStartsFirecracker(string installed, string target)
         {
+            Registry.SetValue(RegPath, "DisplayVersion", installed);
             Ui.Answers.Enqueue(f => System.Windows.Forms.DialogResult.No);
-            RunHandler("ics://burner/bob/key/http://127.0.0.1:8088/manifest?id=1&target_version=2.2.0");
-            Assert.StartsWith("New ICS Enforcer Supplement: There is a new ICS Supplement available.", Assert.Single(Ui.Messages));
-            Assert.Equal("bob,key,http://127.0.0.1:8088/manifest?id=1&target_version=2.2.0,False", LaunchedWith());
+            RunHandler("ics://burner/bob/key/http://127.0.0.1:8088/manifest?id=1&target_version=" + target);
+            Assert.StartsWith("New ICS Enforcer Supplement: There is a new ICS Supplement available." + Environment.NewLine + "New version: " + target, Assert.Single(Ui.Messages));
+            Assert.Equal("bob,key,http://127.0.0.1:8088/manifest?id=1&target_version=" + target + ",False", LaunchedWith());
+        }
+
+        [Fact]
+        public void OlderTargetVersionIsNotOffered()
+        {
+            Registry.SetValue(RegPath, "DisplayVersion", "2.1.0");
+            RunHandler("ics://burner/bob/key/http://127.0.0.1:8088/manifest?id=1&target_version=2.0.10");
+            Assert.Empty(Ui.Messages);
+            Assert.Equal("bob,key,http://127.0.0.1:8088/manifest?id=1&target_version=2.0.10,False", LaunchedWith());
         }
 
         [Theory]
