@@ -113,8 +113,9 @@ namespace ISOBurner
                     CommonUtils.Logger.log(GetType().Name, System.Reflection.MethodInfo.GetCurrentMethod().Name, "Refresh reading disc size as " + discSize.ToString());
 
                     // Files are assigned only when the blank disc reports a size and records are
-                    // waiting, so a zero size never drives the split.
-                    if (discSize > 0 && callRecs.Items.Count > 0)
+                    // waiting, so a zero size never drives the split. Records the user has spread
+                    // over several discs keep their discs.
+                    if (discSize > 0 && callRecs.Items.Count > 0 && discs.Count <= 1)
                     {
                         CommonUtils.Logger.log(GetType().Name, System.Reflection.MethodInfo.GetCurrentMethod().Name, "Files downloaded, but not yet assigned.  Assigning files now");
                         assignFilesToDisc();
@@ -126,10 +127,10 @@ namespace ISOBurner
             }
             catch (Exception ex)
             {
-                // The same exception can happen again inside this catch when the recorder is set,
-                // and nothing here catches it.
+                // The recorder is asked again for its media type; if that fails too, the type shows as unknown.
                 if (this.CrtRecorder != null)
-                    discType.Text = FileImage.BurnHelper.CurrentPhysicalMediaType(this.CrtRecorder).GetDescription();
+                    try { discType.Text = FileImage.BurnHelper.CurrentPhysicalMediaType(this.CrtRecorder).GetDescription(); }
+                    catch (Exception) { discType.Text = IMAPI2.Interop.IMAPI_MEDIA_PHYSICAL_TYPE.IMAPI_MEDIA_TYPE_UNKNOWN.GetDescription(); }
                 else
                     discType.Text = IMAPI2.Interop.IMAPI_MEDIA_PHYSICAL_TYPE.IMAPI_MEDIA_TYPE_UNKNOWN.GetDescription();
 
@@ -364,10 +365,7 @@ namespace ISOBurner
                     MessageBox.Show("null bh received");
 
                 CommonUtils.Logger.log(GetType().Name, System.Reflection.MethodInfo.GetCurrentMethod().Name, "sending " + arguments[0].ToString());
-                // Writes with fixed arguments. invalidateDisc, spd, closeMedia and cav are read
-                // and logged only; the values passed are the recorder id from arguments[0], then
-                // false, 0, true, true.
-                e.Result = bh.WriteStream(image, arguments[0].ToString(), "IMAPI2", false, 0, true, true);
+                e.Result = bh.WriteStream(image, arguments[0].ToString(), "IMAPI2", invalidateDisc, spd, closeMedia, cav);
 
                 CommonUtils.Logger.log(GetType().Name, System.Reflection.MethodInfo.GetCurrentMethod().Name, "BurnHelper.WriteStream launched and result = " + e.Result?.ToString());
             }
@@ -509,8 +507,8 @@ namespace ISOBurner
             {
                 object[] arguments = e.Argument as object[];
                 BurnHelper bh = new BurnHelper(_backgroundWorkerErase);
-                // Runs on the worker thread but sets a form control directly.
-                progressSummary.Value = 0;
+                // Runs on the worker thread, so the form control is set on the UI thread.
+                BeginInvoke((MethodInvoker)(() => progressSummary.Value = 0));
 
                 
                 bh.FormatMedia(arguments[0] as String, "IMAPI2", Convert.ToBoolean(arguments[1]), Convert.ToBoolean(arguments[2]));
@@ -685,7 +683,7 @@ namespace ISOBurner
             try
             {
                 string fName = ((WebClient)sender).QueryString["name"];
-                ListViewItem item = callRecs.FindItemWithText(fName);
+                ListViewItem item = callRecs.Items[fName];
 
                 if (item != null)
                 {
@@ -723,7 +721,7 @@ namespace ISOBurner
         void client_RetryProgressChanged(object sender, DownloadProgressChangedEventArgs e)
         {
             string fName = ((WebClient)sender).QueryString["name"];
-            ListViewItem item = failedRecs.FindItemWithText(fName);
+            ListViewItem item = failedRecs.Items[fName];
 
             if (item != null)
             {
@@ -755,10 +753,9 @@ namespace ISOBurner
                 {
                     this.message.Text = Req + " is not an available download format for one or more records. " + audioFormatType.ToUpper() + " will be downloaded for those records.";
                 }
-                // Falls back to the first listed format when the chosen download type is absent.
-                // Enum.Parse is case-sensitive and throws if the text left after Replace does not
-                // match an audioType name.
-                this.downloadAudioType = (audioType)Enum.Parse(typeof(audioType), audioFormatType);
+                // Falls back to the first listed format when the chosen download type is absent,
+                // whatever its case.
+                this.downloadAudioType = (audioType)Enum.Parse(typeof(audioType), audioFormatType, true);
                 compressMP3MenuItem.Checked = false;
                 audioTypeLbl.Text = System.Enum.GetName(typeof(audioType), this.selectedAudioType);
             }
@@ -820,7 +817,7 @@ namespace ISOBurner
 
         public void handleDownloadError(string fname, string error)
         {
-            ListViewItem item = callRecs.FindItemWithText(fname);
+            ListViewItem item = callRecs.Items[fname];
             CommonUtils.Logger.log(GetType().Name, System.Reflection.MethodInfo.GetCurrentMethod().Name, "Call rec found: " + (item == null ? "false" : "true fname=" + fname));
             if (item != null)
             {

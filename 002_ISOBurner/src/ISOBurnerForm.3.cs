@@ -84,15 +84,15 @@ namespace ISOBurner
 
 				if (e.Error != null || e.Cancelled)
 				{
-					Logger.log(this.GetType().Name, MethodBase.GetCurrentMethod().Name,  "Got a download error " + e.Error.Message + " or cancellation: " + e.Cancelled.ToString());
+					Logger.log(this.GetType().Name, MethodBase.GetCurrentMethod().Name,  "Got a download error " + e.Error?.Message + " or cancellation: " + e.Cancelled.ToString());
 
-					this.handleDownloadError(orgName, e.Error.Message + ": " + (e.Error.InnerException==null?"":e.Error.InnerException.ToString()));
+					this.handleDownloadError(orgName, (e.Error == null ? "Cancelled" : e.Error.Message) + ": " + (e.Error?.InnerException==null?"":e.Error.InnerException.ToString()));
 					Logger.log(this.GetType().Name, MethodBase.GetCurrentMethod().Name,"after handle download");
 				}
 				else
 				{
 					this.progressSummary.Increment(1);
-					callRecs.FindItemWithText(orgName).ForeColor = GlobalVariables.DOWNLOADED;
+					callRecs.Items[orgName].ForeColor = GlobalVariables.DOWNLOADED;
 					this.actualDownloads++;
 					this.formatProgress(this.actualDownloads, this.totalDownloads, " Downloaded");
 
@@ -136,7 +136,7 @@ namespace ISOBurner
 							ProcessStartInfo startInfo;
 							if (tempAudio == audioType.wav)								
 							{
-								string decodeArguments = String.Format(" --stereo {0} {1}", convertedFile + ".spx", convertedFile + ".wav");		
+								string decodeArguments = String.Format(" --stereo \"{0}\" \"{1}\"", convertedFile + ".spx", convertedFile + ".wav");		
 								Logger.log(this.GetType().Name, MethodBase.GetCurrentMethod().Name,  "Converting to WAV: \"" + advancedPlayerFolder + "speexdec.exe\" " + decodeArguments);
 								startInfo = new ProcessStartInfo(advancedPlayerFolder + "speexdec.exe", decodeArguments);
 								// To avoid deadlocks, always read the output stream first and then wait.
@@ -144,7 +144,7 @@ namespace ISOBurner
 							else
 							{
 								string filenameArgs = arguments;
-								string lameArguments = String.Format(" -h --tg 101 {0} {1} {2}", filenameArgs, convertedFile + ".wav", convertedFile + ".mp3");
+								string lameArguments = String.Format(" -h --tg 101 {0} \"{1}\" \"{2}\"", filenameArgs, convertedFile + ".wav", convertedFile + ".mp3");
 
 								
 								startInfo = new ProcessStartInfo(advancedPlayerFolder + "lame.exe", lameArguments);
@@ -154,7 +154,7 @@ namespace ISOBurner
 							startInfo.RedirectStandardError=true;
 							startInfo.UseShellExecute = false;
 							startInfo.CreateNoWindow = true;
-							Process process = new Process();
+							using Process process = new Process();
 							process.StartInfo = startInfo;
 							StringBuilder output = new StringBuilder();
 							StringBuilder error = new StringBuilder();
@@ -207,18 +207,18 @@ namespace ISOBurner
 								else
 								{
 									Logger.log(GetType().Name, MethodBase.GetCurrentMethod().Name, "Conversion process timed out.  Increate the timeout value in the config file.");
-									//Kill the process
+									//Kill the process, drop its partial output and keep its input
 									process.Kill();
 									if (tempAudio == audioType.wav) {
 										Logger.log(GetType().Name, MethodBase.GetCurrentMethod().Name, "wav conversion timed out.  Increate the timeout value in the config file.");
-										File.Delete(convertedFile + ".spx");
+										File.Delete(convertedFile + ".wav");
 									}
 									else
 									{
 										Logger.log(GetType().Name, MethodBase.GetCurrentMethod().Name, "mp3 conversion timed out.  Increate the timeout value in the config file.");	
-										File.Delete(convertedFile + ".wav");
+										File.Delete(convertedFile + ".mp3");
 									}
-
+									break;
 								}
 
 								if (tempAudio == requestExtension)
@@ -304,6 +304,8 @@ namespace ISOBurner
 			catch (Exception exc)
 			{
 				Logger.log(this.GetType().Name, MethodBase.GetCurrentMethod().Name,  "Exception: " + exc.ToString());
+				if (attemptedDownloads < this.totalDownloads)
+					this.startNextDownload();
 			}
 		}
 
@@ -342,6 +344,8 @@ namespace ISOBurner
 			for (int i = 0; i < metaDataField.Length - 1; i++)
 			{
 				int start = sb.ToString().LastIndexOf(metaDataField[i]);
+				if (start < 0 || sb.ToString().IndexOf(metaDataField[i + 1], start) < 0)
+					continue;	// a field missing from the header is left out
 				int end = sb.ToString().IndexOf(metaDataField[i + 1], start) - start;
 				if (metaDataField[i] == "offhook=") 
 				{
@@ -662,11 +666,13 @@ namespace ISOBurner
             hasDisc = true;
 
 
-			//clear previous disc assignments
-            for(int i = 1; i < discs.Count; i++)
+			//clear previous disc assignments: the records of discs 2 and up go back to disc 1 (callRecs)
+            for(int i = 2; i <= discs.Count; i++)
             {
-                this.callRecs.Items.AddRange(discs[i].Items);
+                ListViewItem[] items = new ListViewItem[discs[i].Items.Count];
+                discs[i].Items.CopyTo(items, 0);
                 discs[i].Items.Clear();
+                this.callRecs.Items.AddRange(items);
             }
             
             int discNumber = 1;

@@ -179,8 +179,10 @@ namespace ISOBurner
                 this.progressSummary.Value = 0;
                 this._backgroundWorkerErase.RunWorkerAsync(eraseArgs);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                message.Text = ex.Message;
+                Logger.log("e", this.GetType().Name, MethodInfo.GetCurrentMethod().Name, ex.ToString());
             }
         }
 
@@ -602,7 +604,7 @@ namespace ISOBurner
             // The "name" query value was set to item.Text when the retry started. It is the only
             // link from this callback back to its list row.
             string item = client.QueryString["name"]; // same as callRecId
-            ListViewItem myitem = failedRecs.FindItemWithText(item); //    nameValue text property
+            ListViewItem myitem = failedRecs.Items[item]; //    nameValue text property
             if (e.Error != null)
             {
                 if (myitem != null)
@@ -613,10 +615,10 @@ namespace ISOBurner
                     myitem.SubItems[1].Text = "Unsuccessful retry " + e.Error.Message;
                 }
             }
-            else
+            else if (myitem != null)
             {
                 // On success the row moves from failed to downloaded, and its Tag (byte size) is
-                // added to bytesDownloaded.
+                // added to bytesDownloaded. A row no longer in the failed list is left where it is.
                 failedRecs.Items.Remove(myitem);
                 callRecs.Items.Add(myitem);
                 bytesDownloaded += long.Parse(myitem.Tag.ToString());
@@ -675,7 +677,7 @@ namespace ISOBurner
                         info.RedirectStandardError = true;
                         info.UseShellExecute = false;
                         info.CreateNoWindow = true;
-                        Process converter = new Process();
+                        using Process converter = new Process();
                         converter.StartInfo = info;
                         StringBuilder output = new StringBuilder();
                         StringBuilder error = new StringBuilder();
@@ -742,21 +744,20 @@ namespace ISOBurner
                             {
                                 // timed out
                                 Logger.log(this.GetType().Name, MethodInfo.GetCurrentMethod().Name, "Conversion process timed out.  Increate the timeout value in the config file.");
-                                // After a timeout the intermediate input file is still deleted.
-                                // The loop then carries on with the next step as if this one had
-                                // finished.
+                                // After a timeout the partial output is deleted and the input
+                                // kept, and no further step runs.
                                 converter.Kill();
                                 if (sourceAudioType == audioType.wav)
                                 {
                                     Logger.log(this.GetType().Name, MethodInfo.GetCurrentMethod().Name, "wav conversion timed out.  Increate the timeout value in the config file.");
-                                    File.Delete(sourceFilePath + ".spx");
+                                    File.Delete(sourceFilePath + ".wav");
                                 }
                                 else
                                 {
                                     Logger.log(this.GetType().Name, MethodInfo.GetCurrentMethod().Name, "mp3 conversion timed out.  Increate the timeout value in the config file.");
-                                    File.Delete(sourceFilePath + ".wav");
+                                    File.Delete(sourceFilePath + ".mp3");
                                 }
-
+                                break;
                             }
                             if (sourceAudioType == selectedAudioType)
                             {
@@ -771,6 +772,7 @@ namespace ISOBurner
                 }
             }
             Logger.log(this.GetType().Name, MethodInfo.GetCurrentMethod().Name, "Retry complete (" + item + ")");
+            client.Dispose();
 
             finishDownload();
         }

@@ -375,6 +375,7 @@ namespace ISOBurner
                     Logger.log(this.GetType().Name, System.Reflection.MethodBase.GetCurrentMethod().Name, "Request " + webApiUriAnnotation + " at " + DateTime.Now.ToString());
                     HttpWebResponse resp = (HttpWebResponse)req.GetResponse();
                     Logger.log(this.GetType().Name, System.Reflection.MethodBase.GetCurrentMethod().Name, "RETURN --  ContentLength: " + resp.ContentLength.ToString() + " / ContentType: " + resp.ContentType + " / StatusCode: " + resp.StatusCode.ToString());
+                    resp.Close();
                         WebClient wcAnnotation = new WebClient();
                         useDefaultProxy(ref wcAnnotation, annotationWebAPI);
                         wcAnnotation.Headers.Add("user-agent", Application.ProductName + " v" + Application.ProductVersion + " (ISOBurnerForm.downloadAnnotationFile)");
@@ -468,11 +469,11 @@ namespace ISOBurner
                             {
                                 message.Text = Enum.GetName(typeof(audioType), selectedAudioType).ToUpper() + " is not an available download format for one or more records. " + strippedPrefAudioType.ToUpper() + " will be downloaded for those records.";
                             }
-                            // Enum.Parse is case-sensitive here and throws if the first entry is
+                            // Enum.Parse ignores case here and throws if the first entry is
                             // not an audioType name. The catch below then moves the record to the
                             // skipped list. The new downloadAudioType also stays in force for the
                             // records that come after it in this loop.
-                            downloadAudioType = (audioType)Enum.Parse(typeof(audioType), strippedPrefAudioType);
+                            downloadAudioType = (audioType)Enum.Parse(typeof(audioType), strippedPrefAudioType, true);
                             compressMP3MenuItem.Checked = false; //When we are downloading a compressed file we not allow for decompress and therefore not playable
                             audioTypeLbl.Text = Enum.GetName(typeof(audioType), selectedAudioType);
                             
@@ -527,7 +528,10 @@ namespace ISOBurner
                         Logger.log(this.GetType().Name, System.Reflection.MethodBase.GetCurrentMethod().Name, "Skipped " + crtItem.SubItems[4].Text + " error: " + exc.Message);
                         // The lower panel shows only while the skipped list has entries.
                         splitContainer1.Panel2Collapsed = (skippedRecs.Items.Count <= 0);
-                        counter--;
+                        // The record was never started: it leaves the batch, and the next one
+                        // takes its place at this index.
+                        totalDownloads--;
+                        i--;
                     }
                 }
             }
@@ -564,10 +568,10 @@ namespace ISOBurner
             catch (Exception ex)
             {
                 Logger.log(this.GetType().Name, System.Reflection.MethodBase.GetCurrentMethod().Name, "Error " + ex.ToString());
+                return; // the .gz file is kept when it could not be unpacked
             }
             //delete old file
             Logger.log(this.GetType().Name, System.Reflection.MethodBase.GetCurrentMethod().Name, "deleting " + gz);
-            // The .gz file is deleted whether or not decompression succeeded.
             System.IO.File.Delete(gz);
         }
 
@@ -582,7 +586,9 @@ namespace ISOBurner
 
         private void NetChangeCallback(object sender, EventArgs e)
         {
-            SetState();
+            // Raised on a background thread: the controls are set on the UI thread, while the form has one.
+            if (IsHandleCreated)
+                BeginInvoke((MethodInvoker)SetState);
         }
         void SetState()
         {

@@ -302,7 +302,7 @@ namespace ISOBurner
                                     lvi.SubItems[1].Text = "Invalid Location";
                                     skippedRecs.Items.Add(lvi);
                                 }
-                                else if (callRecs.FindItemWithText(fileTitle) != null)
+                                else if (callRecs.Items[fileTitle] != null)
                                 {
                                     string msg = string.Format("Duplicate file={0}.  ", fileTitle);
                                     LogAll("f", msg);
@@ -327,7 +327,7 @@ namespace ISOBurner
 
                                         lvi.ForeColor = GlobalVariables.SKIP;
                                         lvi.SubItems[1].Text = "Invalid Location";
-                                        skippedRecs.Items.Add(lvi);
+                                        if (lvi.ListView == null) skippedRecs.Items.Add(lvi);
                                     }
                                     else
                                     {
@@ -336,7 +336,7 @@ namespace ISOBurner
                                 }
                                 catch (System.Exception ex)
                                 {
-                                    string msg = string.Format("Error processing argv file={1} error={0}.  ", sValue, ex.ToString());
+                                    string msg = string.Format("Error processing argv file={0} error={1}.  ", sValue, ex.ToString());
                                     LogAll("f", msg);
 
                                     lvi.SubItems[1].Text = "Invalid location";
@@ -402,7 +402,7 @@ namespace ISOBurner
                                 else
                                 {
                                     lvi.ForeColor = GlobalVariables.SKIP;
-                                    skippedRecs.Items.Add(lvi);
+                                    if (lvi.ListView == null) skippedRecs.Items.Add(lvi);
                                     callRecs.Items.Remove(lvi);
                                 }
                             }
@@ -433,7 +433,7 @@ namespace ISOBurner
                 totalDownloads = callRecs.Items.Count;
                 splitContainer1.Panel2Collapsed = !(skippedRecs.Items.Count > 0);
                 char[] separator = { ',' };
-                string[] type = files.Remove(0, 1).Split(separator);
+                string[] type = files.TrimStart(',').Split(separator);
                 bool audioExists = false;
                 bool videoExists = false;
 
@@ -630,7 +630,7 @@ namespace ISOBurner
             Directory.CreateDirectory(targetFolder + Path.DirectorySeparatorChar + "audio");
             Directory.CreateDirectory(targetFolder + Path.DirectorySeparatorChar + "lib");
             
-            StreamWriter playlistfile = new StreamWriter(targetFolder + Path.DirectorySeparatorChar + "audio" + Path.DirectorySeparatorChar + "playlist.txt");
+            using StreamWriter playlistfile = new StreamWriter(targetFolder + Path.DirectorySeparatorChar + "audio" + Path.DirectorySeparatorChar + "playlist.txt");
             ArrayList csnList = new ArrayList();
             if (createCSV(targetFolder))
             {
@@ -701,7 +701,7 @@ namespace ISOBurner
                 repositoryAddFile(targetFolder + Path.DirectorySeparatorChar + "index.html");
             }
             CreateFileImage();
-            return true;
+            return File.Exists(isoName);
         }
         private void CreateFileImage()
         {
@@ -808,7 +808,7 @@ namespace ISOBurner
                 CommonUtils.Logger.log(this.GetType().Name,
                                         MethodBase.GetCurrentMethod().Name, String.Format("Exception {0} {1}", errorMsg, ex.ToString()));
 
-                if (errorMsg == string.Empty && ex.ErrorCode == -1062555360)
+                if (errorMsg == ex.Message && ex.ErrorCode == -1062555360)
                 {
                     message.Text = "Media size could be too small for the amount of data";
                     CommonUtils.Logger.log(this.GetType().Name,
@@ -864,10 +864,7 @@ namespace ISOBurner
                 {
                     File.Delete(isoName.ToString());
                 }
-                else
-                {
-                    RestoreUI(formatter);
-                }
+                RestoreUI(formatter);
             }
         }
         private IFileSystemImage InitRepository()
@@ -929,6 +926,7 @@ namespace ISOBurner
             {
                 CommonUtils.Logger.log(this.GetType().Name,
                         MethodBase.GetCurrentMethod().Name, "Exception {0}", ex.ToString());
+                error = ex.Message;
             }
             if (!bReady)
             {

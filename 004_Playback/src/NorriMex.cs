@@ -6,6 +6,7 @@ using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 
 namespace Playback
@@ -111,8 +112,8 @@ namespace Playback
         {
             // Indexes into paths by list position, so paths must stay in the same order as
             // lboxAudio.Items. Decoded entries are stored as cache path plus the .spx name, and
-            // swapping the extension gives the file SPX2WAV wrote.
-            string fname = paths[lboxAudio.SelectedIndex].Replace(".spx", ".wav");
+            // swapping the extension, in whatever case, gives the file SPX2WAV wrote.
+            string fname = Regex.Replace(paths[lboxAudio.SelectedIndex], @"\.spx$", ".wav", RegexOptions.IgnoreCase);
             PlayAudio(fname);
         }
 
@@ -270,7 +271,7 @@ namespace Playback
                     UseShellExecute = false,
                     CreateNoWindow = true
                 };
-                Process process = new Process { StartInfo = startInfo };
+                using Process process = new Process { StartInfo = startInfo };
                 process.Start();
                 // Both redirected streams are drained asynchronously so the decoder cannot stall
                 // on a full pipe while WaitForExit waits.

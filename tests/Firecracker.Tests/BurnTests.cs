@@ -204,6 +204,38 @@ namespace Firecracker.Tests
         }
 
         [Fact]
+        public void DownloadAndBurnOfRecordsNeedingTwoDiscsBurnsTheFirst()
+        {
+            string install = Fc.NewInstall();
+            long player = Directory.GetFiles(install).Where(f => !f.EndsWith("config.xml") && !f.EndsWith("lame.exe")).Sum(f => new FileInfo(f).Length);
+            using (Fc fc = Downloaded("wav", (player + 45000) * 5 / 4 + 4096))
+            {
+                fc.Click("startBurnButton_Click");
+                Ui.WaitFor(() => Ui.Messages.Any(m => m.StartsWith("Burn Complete")), 120, "the burn");
+                Assert.Equal(new[] { Rec2, Rec3 }, OnDisc(fc, 2));
+                using (CDReader iso = Image(fc))
+                    Assert.Equal(new[] { Rec1 + ".wav" }, Read(iso, "audio\\playlist.txt").Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries));
+            }
+        }
+
+        [Fact]
+        public void AnImageThatCannotBeMadeIsNotBurned()
+        {
+            using (var fc = Downloaded("spx"))
+            {
+                fc.Click("btnDetectDisc_Click");
+                Directory.CreateDirectory(Path.Combine(fc.WorkingFolder, "disc1.iso"));
+                fc.Click("burnButton_Click");
+                Assert.Equal("Are You Sure?: Are you sure you want to burn Disc ICS_Calls_1?", Ui.Messages[0]);
+                Assert.StartsWith("Error: Unexpected problem - ", Ui.Messages.Last());
+                Ui.WaitFor(() => !fc.Get<System.ComponentModel.BackgroundWorker>("_backgroundWorkerBurn").IsBusy, 30, "the burner");
+                Assert.False(fc.Text("message").StartsWith("Error"), fc.Text("message"));
+                Assert.True(Ui.Run(() => fc.List("discList").Enabled));
+                Assert.Equal(0, new FileInfo(fc.Disc).Length);
+            }
+        }
+
+        [Fact]
         public void BurnRefusesWithoutADiscSelectedAnEmptyDiscAndAnOverfullDisc()
         {
             using (var fc = SplitOverTwoDiscs())

@@ -16,10 +16,10 @@ namespace Firecracker.Tests
         public readonly Form Form;
         public readonly string Install, Temp, Drive;
 
-        public Fc(string argument = null, string install = null, long discSize = 0, bool blankDisc = true)
+        public Fc(string argument = null, string install = null, long discSize = 0, bool blankDisc = true, string temp = "temp")
         {
             Install = install ?? NewInstall();
-            Temp = TestEnv.NewFolder("temp");
+            Temp = TestEnv.NewFolder(temp);
             Drive = TestEnv.NewFolder("drive");
             if (blankDisc)
                 File.WriteAllBytes(Disc, new byte[0]);

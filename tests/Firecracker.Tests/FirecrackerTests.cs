@@ -69,7 +69,7 @@ namespace Firecracker.Tests
         public void DownloadOnlyConvertsSpeexToTheChosenTypeAndKeepsTheTypeForTheNextStart()
         {
             string install;
-            using (var fc = new Fc())
+            using (var fc = new Fc(temp: "temp dir"))
             {
                 install = fc.Install;
                 fc.Download("wav");
@@ -90,7 +90,7 @@ namespace Firecracker.Tests
         [Fact]
         public void Mp3IsTaggedFromTheSpeexCommentsAndAnnotationsArePrepended()
         {
-            using (var fc = new Fc())
+            using (var fc = new Fc(temp: "temp dir"))
             {
                 fc.Download("mp3", annotations: true);
                 // lame writes the tags in Latin-1 or UTF-16, as the locale has it
@@ -101,6 +101,54 @@ namespace Firecracker.Tests
                 Assert.Contains("ORBITEL ST01", tags);
                 byte[] merged = File.ReadAllBytes(Path.Combine(fc.WorkingFolder, Rec3 + ".mp3"));
                 Assert.Equal(ServerFile("annotations", "100003.mp3").Concat(ServerFile("recordings", Rec3 + ".mp3")), merged);
+            }
+        }
+
+        [Fact]
+        public void ARecordWithABadLocationAndABadUrlIsSkippedOnce()
+        {
+            using (var fc = new Fc(IcsServer.ManifestArgument(IcsServer.Cdr("../100020_X", "spx", "not a url"), IcsServer.Cdr(Rec1, "spx"))))
+            {
+                Assert.Equal(new[] { "../100020_X: Invalid Location" }, fc.Reasons("skippedRecs"));
+                Assert.Equal(new[] { Rec1 }, fc.Names("callRecs"));
+                Assert.DoesNotContain("added more than once", File.ReadAllText(Directory.GetFiles(Path.Combine(fc.Temp, "ICS"), "*.Log").Single()));
+            }
+        }
+
+        [Fact]
+        public void RecordsInAnotherFormatOrWithAnIncompleteHeaderAreStillDownloadedAndAnUnknownFormatIsSkipped()
+        {
+            IcsServer.Start();
+            IcsServer.Serve("100031_B.wav", Rec1 + ".wav");
+            // a Speex header without the inmate_name comment
+            string header = Path.Combine(IcsServer.Data, "recordings", "100032_C.spx");
+            System.Diagnostics.Process.Start("speexenc", string.Format("--quiet --comment csn=100032 --comment \"offhook=2026-01-12 09:00:00\" --comment inmate_id=C1 " +
+                "--comment dialed_number=5550000000 --comment station_id=ST09 --comment speex_params=8000 \"{0}\" \"{1}\"",
+                Path.Combine(IcsServer.Data, "recordings", Rec1 + ".wav"), header)).WaitForExit();
+            using (var fc = new Fc(IcsServer.ManifestArgument(IcsServer.Cdr("100030_A", "ogg"), IcsServer.Cdr("100031_B", "Wav"), IcsServer.Cdr("100032_C", "spx"))))
+            {
+                fc.Download("mp3");
+                Assert.StartsWith("Download Complete", fc.Text("message"));
+                Assert.Equal(new[] { "100030_A" }, fc.Names("skippedRecs"));
+                Assert.Equal(new[] { "100031_B", "100032_C" }, fc.Names("callRecs"));
+                Assert.Equal(ServerFile("recordings", Rec1 + ".wav"), File.ReadAllBytes(Path.Combine(fc.WorkingFolder, "100031_B.wav")));
+                string tags = Encoding.ASCII.GetString(File.ReadAllBytes(Path.Combine(fc.WorkingFolder, "100032_C.mp3"))).Replace("\0", "");
+                Assert.Contains("CSN: 100032", tags);
+                Assert.Contains("ORBITEL ST09", tags);
+            }
+        }
+
+        [Fact]
+        public void AConversionThatTimesOutKeepsTheSpeexRecording()
+        {
+            string install = Fc.NewInstall();
+            File.WriteAllText(install + "config.xml", "<config><timeout>500</timeout></config>");
+            File.WriteAllText(install + "speexdec.exe", "#!/bin/sh\nexec sleep 5\n");
+            using (var fc = new Fc(install: install))
+            {
+                fc.Download("wav");
+                Assert.Equal(ServerFile("recordings", Rec1 + ".spx"), File.ReadAllBytes(Path.Combine(fc.WorkingFolder, Rec1 + ".spx")));
+                Assert.False(File.Exists(Path.Combine(fc.WorkingFolder, Rec1 + ".wav")));
             }
         }
 
@@ -139,6 +187,35 @@ namespace Firecracker.Tests
                 }
                 Assert.Contains(Missing, fc.Names("callRecs"));
                 Assert.Equal(File.ReadAllBytes(Path.Combine(IcsServer.Data, "recordings", Rec1 + ".mp3")), File.ReadAllBytes(Path.Combine(fc.WorkingFolder, Missing + ".mp3")));
+            }
+        }
+
+        [Fact]
+        public void RetryMovesTheRecordItFetchedAndOneSkippedMeanwhileStaysSkipped()
+        {
+            using (var fc = new Fc(IcsServer.ManifestArgument(IcsServer.Cdr("100040_P_2", "spx"), IcsServer.Cdr("100040_P", "spx"))))
+            {
+                fc.Download("spx");
+                Assert.Equal(new[] { "100040_P_2", "100040_P" }, fc.Names("failedRecs"));
+                Ui.WaitFor(() => fc.Reasons("failedRecs").All(r => r.Contains("Unsuccessful retry")), 60, "the retry that follows the download");
+
+                IcsServer.Serve("100040_P.spx", Rec1 + ".spx");
+                fc.Click("selectAll_Click");
+                fc.Click("retryBtn_Click");
+                Ui.WaitFor(() => fc.Names("callRecs").Length == 1, 60, "the retry of both");
+                Assert.Equal(new[] { "100040_P" }, fc.Names("callRecs"));
+                Assert.Equal(new[] { "100040_P_2" }, fc.Names("failedRecs"));
+
+                // a record skipped while its retry runs stays skipped
+                IcsServer.Serve("100040_P_2.spx", Rec1 + ".spx");
+                Ui.ClearMessages();
+                string log = Directory.GetFiles(Path.Combine(fc.Temp, "ICS"), "*.Log").Single();
+                Func<int> retries = () => System.Text.RegularExpressions.Regex.Matches(File.ReadAllText(log), @"Retry complete \(100040_P_2\)").Count;
+                int before = retries();
+                Ui.Run(() => { Ui.Click(fc.Form, "selectAll_Click"); Ui.Click(fc.Form, "retryBtn_Click"); Ui.Click(fc.Form, "skipBtn_Click"); });
+                Ui.WaitFor(() => retries() > before, 60, "the retry of the skipped record");
+                Assert.Contains("100040_P_2", fc.Names("skippedRecs"));
+                Assert.Empty(Ui.Messages);
             }
         }
 
@@ -221,6 +298,19 @@ namespace Firecracker.Tests
             {
                 bool up = (bool)Type.GetType("ISOBurner.ISOBurnerForm, firecracker").GetMethod("IsNetworkAvailable", Type.EmptyTypes).Invoke(null, null);
                 Assert.Equal(up ? "Ready" : "Please connect to the internet to download files.", Ui.Run(() => fc.Get<ToolStripStatusLabel>("lbl_netstatus").Text));
+
+                // a change of network is raised on another thread: the status is set on the UI thread
+                Ui.Run(() => fc.Get<ToolStripStatusLabel>("lbl_netstatus").Text = string.Empty);
+                Control.CheckForIllegalCrossThreadCalls = true;
+                try
+                {
+                    System.Threading.Tasks.Task.Run(() => Ui.Call(fc.Form, "NetChangeCallback", null, EventArgs.Empty)).Wait();
+                }
+                finally
+                {
+                    Control.CheckForIllegalCrossThreadCalls = false;
+                }
+                Ui.WaitFor(() => fc.Get<ToolStripStatusLabel>("lbl_netstatus").Text != string.Empty, 10, "the status");
             }
         }
     }

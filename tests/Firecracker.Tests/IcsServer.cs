@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -21,6 +22,24 @@ namespace Firecracker.Tests
         public static string Data { get; private set; }
 
         public static string ManifestUrl => Start() + "/manifest?id=1";
+
+        /// <summary>A manifest record: its dest, formats ("spx,wav"), url (the server's recording by default) and reason.</summary>
+        public static string Cdr(string dest, string formats, string url = null, string reason = null) =>
+            "<cdr><csn>" + dest.TrimStart('.', '/').Split('_')[0] + "</csn><dest>" + dest + "</dest><url>" + (url ?? Start() + "/recording?dest=" + dest) + "</url>"
+            + string.Concat(formats.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(f => "<format>" + f + "</format>"))
+            + (reason == null ? "" : "<reason>" + reason + "</reason>") + "</cdr>";
+
+        /// <summary>Firecracker's argument for a manifest of the records given, read from a file of the test's own.</summary>
+        public static string ManifestArgument(params string[] cdrs)
+        {
+            string file = Path.Combine(TestEnv.NewFolder("manifest"), "manifest.xml");
+            File.WriteAllText(file, "<?xml version=\"1.0\" encoding=\"utf-8\"?><manifest><name>ICS_Calls</name><csv_url>" + Start() + "/calls.csv?burn=1</csv_url><cdrs>"
+                + string.Concat(cdrs) + "</cdrs></manifest>");
+            return string.Join(",", User, Key, new Uri(file).AbsoluteUri, "False");
+        }
+
+        /// <summary>Serves a copy of a sample recording under another name.</summary>
+        public static void Serve(string name, string sample) => File.Copy(Path.Combine(Data, "recordings", sample), Path.Combine(Data, "recordings", name), true);
 
         public static string Start()
         {

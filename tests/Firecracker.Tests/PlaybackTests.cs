@@ -163,11 +163,13 @@ namespace Firecracker.Tests
 
         public void SelectFiles()
         {
+            const string upper = "100003_C3456_20260107_121700_5553456789_ST03.SPX";
+            File.Copy(Path.Combine(Folder, Spx), Path.Combine(Folder, upper));
             Start();
             Ui.Answers.Enqueue(dialog =>
             {
                 var fileDialog = Ui.Field<FileDialog>(dialog, "owner");
-                Ui.Field<ComboBox>(fileDialog, "fileNameComboBox").Text = "\"" + Spx + "\" \"" + Wav + "\"";
+                Ui.Field<ComboBox>(fileDialog, "fileNameComboBox").Text = "\"" + Spx + "\" \"" + Wav + "\" \"" + upper + "\"";
                 var buttons = new List<Button>();
                 Action<Control> walk = null;
                 walk = c => { foreach (Control child in c.Controls) { if (child is Button b) buttons.Add(b); walk(child); } };
@@ -176,12 +178,15 @@ namespace Firecracker.Tests
                 return DialogResult.None;
             });
             Click("btSelectAudio_Click");
-            Assert.Equal(new[] { Spx, Wav }, Items);
+            Assert.Equal(new[] { Spx, Wav, upper }, Items);
             Select(0);
             Assert.Equal(Path.Combine(Cache, Path.ChangeExtension(Spx, ".wav")), Ui.Run(() => (string)Player.URL));
             Assert.True(File.Exists(Ui.Run(() => (string)Player.URL)));
             Select(1);
             Assert.Equal(Path.Combine(Folder, Wav), Ui.Run(() => (string)Player.URL));
+            // a Speex file named in capitals plays its decoded WAV too
+            Select(2);
+            Assert.Equal(Path.Combine(Cache, Path.ChangeExtension(upper, ".wav")), Ui.Run(() => (string)Player.URL));
         }
 
         public void MoveAndClose()
