@@ -47,12 +47,18 @@ namespace Firecracker.Tests
                 return reader.ReadToEnd();
         }
 
-        /// <summary>Records downloaded as WAV and detected on a blank disc that holds the player files and about one recording: disc 1 gets Rec1, disc 2 the others.</summary>
-        private static Fc SplitOverTwoDiscs()
+        /// <summary>Records downloaded as WAV for a blank disc that holds the player files and about one recording: disc 1 gets Rec1, disc 2 the others.</summary>
+        private static Fc DownloadedForTwoDiscs()
         {
             string install = Fc.NewInstall();
             long player = Directory.GetFiles(install).Where(f => !f.EndsWith("config.xml") && !f.EndsWith("lame.exe")).Sum(f => new FileInfo(f).Length);
-            Fc fc = Downloaded("wav", (player + 45000) * 5 / 4 + 4096);
+            return Downloaded("wav", (player + 45000) * 5 / 4 + 4096);
+        }
+
+        /// <summary>DownloadedForTwoDiscs, then detected: the records are split over two discs.</summary>
+        private static Fc SplitOverTwoDiscs()
+        {
+            Fc fc = DownloadedForTwoDiscs();
             fc.Click("btnDetectDisc_Click");
             return fc;
         }
@@ -206,9 +212,7 @@ namespace Firecracker.Tests
         [Fact]
         public void DownloadAndBurnOfRecordsNeedingTwoDiscsBurnsTheFirst()
         {
-            string install = Fc.NewInstall();
-            long player = Directory.GetFiles(install).Where(f => !f.EndsWith("config.xml") && !f.EndsWith("lame.exe")).Sum(f => new FileInfo(f).Length);
-            using (Fc fc = Downloaded("wav", (player + 45000) * 5 / 4 + 4096))
+            using (Fc fc = DownloadedForTwoDiscs())
             {
                 fc.Click("startBurnButton_Click");
                 Ui.WaitFor(() => Ui.Messages.Any(m => m.StartsWith("Burn Complete")), 120, "the burn");

@@ -51,6 +51,7 @@ namespace Firecracker.Tests
 
         public string Disc => Path.Combine(Drive, "disc");
         public string WorkingFolder => CommonUtils.GlobalVariables.workingFolder;
+        public string LogFile => Directory.GetFiles(Path.Combine(Temp, "ICS"), "*.Log").Single();
 
         /// <summary>The record list of disc N (disc 1 is callRecs).</summary>
         public ListView DiscRecords(int number) => Get<System.Collections.Generic.Dictionary<int, ListView>>("discs")[number];

@@ -111,7 +111,7 @@ namespace Firecracker.Tests
             {
                 Assert.Equal(new[] { "../100020_X: Invalid Location" }, fc.Reasons("skippedRecs"));
                 Assert.Equal(new[] { Rec1 }, fc.Names("callRecs"));
-                Assert.DoesNotContain("added more than once", File.ReadAllText(Directory.GetFiles(Path.Combine(fc.Temp, "ICS"), "*.Log").Single()));
+                Assert.DoesNotContain("added more than once", File.ReadAllText(fc.LogFile));
             }
         }
 
@@ -209,7 +209,7 @@ namespace Firecracker.Tests
                 // a record skipped while its retry runs stays skipped
                 IcsServer.Serve("100040_P_2.spx", Rec1 + ".spx");
                 Ui.ClearMessages();
-                string log = Directory.GetFiles(Path.Combine(fc.Temp, "ICS"), "*.Log").Single();
+                string log = fc.LogFile;
                 Func<int> retries = () => System.Text.RegularExpressions.Regex.Matches(File.ReadAllText(log), @"Retry complete \(100040_P_2\)").Count;
                 int before = retries();
                 Ui.Run(() => { Ui.Click(fc.Form, "selectAll_Click"); Ui.Click(fc.Form, "retryBtn_Click"); Ui.Click(fc.Form, "skipBtn_Click"); });
