@@ -8,24 +8,24 @@ namespace CommonUtils
     {
         // the log() method writes a line naming the object and method
         //   that did the logging
-        public static void log(string fewd, string obj, string method, string msg)
+        public static void log(string level, string obj, string method, string msg)
         {
             string tmp = string.Empty;
 
             try
             {
                 // first, create message with datetime stamp
-                if (fewd == string.Empty)
+                if (level == string.Empty)
                 {
                     // An empty prefix becomes two spaces so the columns after it stay aligned.
-                    fewd = "  ";
+                    level = "  ";
                 }
                 else
                 {
-                    fewd += ":";
+                    level += ":";
                 }
-                // Example with fewd "ERR": "2024-01-05 09:30:00 ERR: 4120 Downloader.Start begun".
-                tmp = string.Format("{0} {1} {2} {3}.{4} {5}", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), fewd,
+                // Example with level "ERR": "2024-01-05 09:30:00 ERR: 4120 Downloader.Start begun".
+                tmp = string.Format("{0} {1} {2} {3}.{4} {5}", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), level,
                     Process.GetCurrentProcess().Id, obj, method, msg);
 
                 // now write it to each trace listener

@@ -26,10 +26,9 @@ namespace ICSProtocolHandler
 
             if (swLog == null)
             {
-                string logPath = "";
                 DateTime now = DateTime.Now;
 
-                logPath = Environment.GetEnvironmentVariable("TEMP");
+                string logPath = Environment.GetEnvironmentVariable("TEMP");
                 if (string.IsNullOrEmpty(logPath))
                 {
                     throw new Exception("'appdata' environment variable not found.");
@@ -78,18 +77,15 @@ namespace ICSProtocolHandler
 
                 if (proxy != uri)
                 {
-                    IWebProxy webProxy;
-                    bool Proxybypass;
-
-                    webProxy = WebRequest.GetSystemWebProxy();
-                    Proxybypass = webProxy.IsBypassed(new Uri(uri));
-                    if (!Proxybypass)
+                    IWebProxy webProxy = WebRequest.GetSystemWebProxy();
+                    bool proxyBypass = webProxy.IsBypassed(new Uri(uri));
+                    if (!proxyBypass)
                     {
                         hasProxy = true;
                     }
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 log("Failed to get proxy from the registry.");
                 throw new Exception("Failed to get proxy from the registry.");
@@ -107,13 +103,13 @@ namespace ICSProtocolHandler
             if (searchstr.Contains("target_version"))
             {
                 int startIndx = searchstr.IndexOf("target_version");
-                string temp1 = searchstr.Substring(startIndx);
-                if (temp1.Contains("&"))
+                string targetParam = searchstr.Substring(startIndx);
+                if (targetParam.Contains("&"))
                 {
-                    int endIndx = temp1.IndexOf("&");
-                    temp1 = temp1.Substring(0, endIndx);
+                    int endIndx = targetParam.IndexOf("&");
+                    targetParam = targetParam.Substring(0, endIndx);
                 }
-                target_version = temp1.Replace("target_version=", "");
+                target_version = targetParam.Replace("target_version=", "");
                 log("Target version received: " + target_version);
 
             }
@@ -124,13 +120,13 @@ namespace ICSProtocolHandler
             {
                 registry_version = Microsoft.Win32.Registry.GetValue(REG_PATH_64, "DisplayVersion", DefaultValue).ToString().Trim();
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 try
                 {
                     registry_version = Microsoft.Win32.Registry.GetValue(REG_PATH_32, "DisplayVersion", DefaultValue).ToString().Trim();
                 }
-                catch (Exception e2)
+                catch (Exception)
                 {
                     registry_version = string.Empty;
                 }
@@ -149,12 +145,11 @@ namespace ICSProtocolHandler
                 switch (userResult)
                 {
                     case DialogResult.Yes:
-                        string urlFromCmd = searchstr;
-                        urlFromCmd = Uri.UnescapeDataString(urlFromCmd);
-                        Uri uri2 = new Uri(urlFromCmd);
-                        string domain2 = uri2.Scheme + "://" + uri2.Host;
-                        log("Sending user to new version download at: " + domain2 + "/setup.php");
-                        System.Diagnostics.Process.Start(domain2 + "/setup.php");
+                        string urlFromCmd = Uri.UnescapeDataString(searchstr);
+                        Uri uri = new Uri(urlFromCmd);
+                        string domain = uri.Scheme + "://" + uri.Host;
+                        log("Sending user to new version download at: " + domain + "/setup.php");
+                        System.Diagnostics.Process.Start(domain + "/setup.php");
                         Environment.Exit(0);
                         break;
                     case DialogResult.No:
@@ -174,16 +169,13 @@ namespace ICSProtocolHandler
         static void Main(string[] args)
         {
             string protocolName = "ics://";
-            string caption = string.Format("{0}", "ICS Protocol Handler");
+            string caption = "ICS Protocol Handler";
 
             try
             {
-                string icsPath = "";
                 char[] sepchar = { '/', '\\' };
-                string cmd;
-                ArrayList req;
 
-                icsPath = Environment.GetEnvironmentVariable("ICS");
+                string icsPath = Environment.GetEnvironmentVariable("ICS");
                 if (string.IsNullOrEmpty(icsPath))
                 {
                     throw new Exception("'ICS' environment variable not found.  Did you reboot after installing the ICS Supplement?");
@@ -194,9 +186,9 @@ namespace ICSProtocolHandler
                     throw new Exception("Unhandled protocol.");
                 }
 
-                cmd = args[0].Substring(protocolName.Length).Trim(sepchar);
+                string cmd = args[0].Substring(protocolName.Length).Trim(sepchar);
                 log("Request: " + Regex.Replace(args[0], @"^(ics://[/\\]*burner[/\\][^/\\]*[/\\])[^/\\]*", "$1*****", RegexOptions.IgnoreCase));
-                req = new ArrayList(cmd.Split(sepchar));
+                ArrayList req = new ArrayList(cmd.Split(sepchar));
                 if (req.Count < 1)
                 {
                     throw new Exception("Not enough arguments.");
@@ -217,13 +209,13 @@ namespace ICSProtocolHandler
                         {
                             registry_version = Microsoft.Win32.Registry.GetValue(REG_PATH_64, "DisplayVersion", DefaultValue).ToString().Trim();
                         }
-                        catch (Exception e)
+                        catch (Exception)
                         {
                             try
                             {
                                 registry_version = Microsoft.Win32.Registry.GetValue(REG_PATH_32, "DisplayVersion", DefaultValue).ToString().Trim();
                             }
-                            catch (Exception e2)
+                            catch (Exception)
                             {
                                 registry_version = string.Empty;
                                 throw new Exception("Failed to get version from the registry.");
@@ -234,10 +226,10 @@ namespace ICSProtocolHandler
                         {
                             using (StreamReader sr = new StreamReader(Path.Combine(icsPath, "supplement_ver.txt")))
                             {
-                                supplement_version = sr.ReadToEnd().ToString().Trim();
+                                supplement_version = sr.ReadToEnd().Trim();
                             }
                         }
-                        catch (Exception e3)
+                        catch (Exception)
                         {
                             throw new Exception("Failed to read supplement_ver.");
                         }
@@ -248,7 +240,7 @@ namespace ICSProtocolHandler
                         break;
                     case "burner":
                         {
-                            if (req.Count < 4)
+                            if (req.Count < (int)burner_params.PARAMCOUNT)
                             {
                                 throw new Exception("Firecracker: Not enough arguments.");
                             }
@@ -269,8 +261,7 @@ namespace ICSProtocolHandler
 
                             if (uri.IsWellFormedOriginalString())
                             {
-                                ProcessStartInfo startInfo;
-                                startInfo = new ProcessStartInfo(icsPath + "firecracker.exe");
+                                ProcessStartInfo startInfo = new ProcessStartInfo(icsPath + "firecracker.exe");
                                 log("firecracker launch: " + startInfo.FileName);
                                 string launchArgs = username + "," + password + "," + manifest + "," + proxyCondition;
                                 launchArgs = Regex.Replace(launchArgs, "(\\\\*)\"", "$1$1\\\"");

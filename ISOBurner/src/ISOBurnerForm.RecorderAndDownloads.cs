@@ -250,9 +250,9 @@ namespace ISOBurner
                 progressSummary.Maximum = 100;
             }
         }
-        protected void LogAll(string fewd, string msg)
+        protected void LogAll(string level, string msg)
         {
-            CommonUtils.Logger.log(fewd, CommonUtils.GlobalVariables.ProgramName, System.Reflection.MethodBase.GetCurrentMethod().Name, msg);
+            CommonUtils.Logger.log(level, CommonUtils.GlobalVariables.ProgramName, System.Reflection.MethodBase.GetCurrentMethod().Name, msg);
         }
 
         protected void LogAll(string msg)

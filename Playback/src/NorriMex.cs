@@ -22,7 +22,7 @@ namespace Playback
         /// <summary>
         /// Per-user application data folder that holds the WAV files decoded from .spx.
         /// </summary>
-        private readonly string loc = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + Path.DirectorySeparatorChar + "HT";
+        private readonly string decodeCacheFolder = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + Path.DirectorySeparatorChar + "HT";
         private Point startPoint;
         private bool draggable = false;
 
@@ -94,7 +94,7 @@ namespace Playback
                     if (extension == "spx")
                     {
                         SPX2WAV(paths[i], files[i]);
-                        mypaths.Add(loc + Path.DirectorySeparatorChar + files[i]);
+                        mypaths.Add(decodeCacheFolder + Path.DirectorySeparatorChar + files[i]);
                     }
                     else
                     {
@@ -237,7 +237,7 @@ namespace Playback
                 if (extension == "spx")
                 {
                     SPX2WAV(mediaPath + Path.DirectorySeparatorChar + item, item);
-                    mypaths.Add(loc + Path.DirectorySeparatorChar + item);
+                    mypaths.Add(decodeCacheFolder + Path.DirectorySeparatorChar + item);
                 }
                 else
                 {
@@ -253,11 +253,11 @@ namespace Playback
 
         private void SPX2WAV(string pname, string fname)
         {
-            if (!Directory.Exists(loc))
+            if (!Directory.Exists(decodeCacheFolder))
             {
-                Directory.CreateDirectory(loc);
+                Directory.CreateDirectory(decodeCacheFolder);
             }
-            string target = loc + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(pname);
+            string target = decodeCacheFolder + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(pname);
             // A WAV already in the cache is reused, so a file is decoded at most once per session.
             // The cache folder is deleted on close.
             if (!File.Exists(target + ".wav"))
@@ -396,12 +396,12 @@ namespace Playback
             LblVolume.Text = volume.ToString();
         }
 
-        private void PlaybackSlider_Scroll(object sender, MouseEventArgs e)
+        private void PlaybackSlider_MouseClick(object sender, MouseEventArgs e)
         {
             decimal percent = PlaybackSlider.Value;
             decimal duration = (decimal)axWindowsMediaPlayerAudio.currentMedia.duration;
-            // The inverse of the tick mapping: 25 on a 120 s file seeks to 30 s. This handler is
-            // wired to MouseClick, so a seek happens when the click completes.
+            // The inverse of the tick mapping: 25 on a 120 s file seeks to 30 s. The seek happens
+            // when the click completes.
             decimal position = duration / 100m * percent;
             axWindowsMediaPlayerAudio.Ctlcontrols.currentPosition = (double)position;
         }
@@ -461,11 +461,11 @@ namespace Playback
         {
             try
             {
-                if (Directory.Exists(loc))
+                if (Directory.Exists(decodeCacheFolder))
                 {
                     // Removes the per-user decode cache. Failures are ignored so closing is never
                     // blocked.
-                    Directory.Delete(loc, true);
+                    Directory.Delete(decodeCacheFolder, true);
                 }
             }
             catch
@@ -806,7 +806,7 @@ namespace Playback
             this.PlaybackSlider.TickColor = System.Drawing.Color.Transparent;
             this.PlaybackSlider.TickDivide = 0F;
             this.PlaybackSlider.Value = new decimal(new int[] { 0, 0, 0, 0 });
-            this.PlaybackSlider.MouseClick += new System.Windows.Forms.MouseEventHandler(this.PlaybackSlider_Scroll);
+            this.PlaybackSlider.MouseClick += new System.Windows.Forms.MouseEventHandler(this.PlaybackSlider_MouseClick);
             // 
             // lblFooter
             // 
