@@ -51,9 +51,7 @@ namespace ISOBurner
 							Logger.log(this.GetType().Name, MethodBase.GetCurrentMethod().Name,  "Exception:: " + e.ToString());
 						}
 					}
-					FileInfo fi = new FileInfo(targetFolder + lvi.SubItems[4].Text + "." + suffix);
-					long len = fi.Length;
-					lvi.Tag = len;
+					lvi.Tag = new FileInfo(targetFolder + lvi.SubItems[4].Text + "." + suffix).Length;
 
 				}
 
@@ -114,11 +112,10 @@ namespace ISOBurner
 						convertedFile += "." + Enum.GetName(typeof(audioType), downloadAudioType);
 					}			
 
-					audioType tempAudio = this.downloadAudioType;
 					audioType downloadExtension = (audioType)Enum.Parse(typeof(audioType), actualExtension);
 					audioType requestExtension  = (audioType)Enum.Parse(typeof(audioType), reqExtension);
 					
-					tempAudio = downloadExtension;
+					audioType tempAudio = downloadExtension;
 					if (actualExtension == "spx" && (tempAudio != requestExtension))
 					{
 						string arguments = String.Empty; 
@@ -143,8 +140,7 @@ namespace ISOBurner
 							}
 							else
 							{
-								string filenameArgs = arguments;
-								string lameArguments = String.Format(" -h --tg 101 {0} \"{1}\" \"{2}\"", filenameArgs, convertedFile + ".wav", convertedFile + ".mp3");
+								string lameArguments = String.Format(" -h --tg 101 {0} \"{1}\" \"{2}\"", arguments, convertedFile + ".wav", convertedFile + ".mp3");
 
 								
 								startInfo = new ProcessStartInfo(advancedPlayerFolder + "lame.exe", lameArguments);
@@ -292,9 +288,7 @@ namespace ISOBurner
 
 					foreach (ListViewItem lvi in this.callRecs.Items)
 					{
-						FileInfo fi = new FileInfo(targetFolder + lvi.SubItems[4].Text + "." + reqExtension);
-						long len = fi.Length;
-						lvi.Tag = len;
+						lvi.Tag = new FileInfo(targetFolder + lvi.SubItems[4].Text + "." + reqExtension).Length;
 
 					}
 
@@ -315,7 +309,6 @@ namespace ISOBurner
 			string encodeArguments = string.Empty;
 			Encoding enc8 = Encoding.UTF8;
 			
-			string lameArgs = string.Empty;
 			BinaryReader br = new BinaryReader(new FileStream(fname, FileMode.Open));
 			StringBuilder sb = new StringBuilder();
 			byte[] bytes = new byte[1];
@@ -525,7 +518,7 @@ namespace ISOBurner
             if (discNumber == 2) 
                 this.splitContainer1.Panel2.Controls.Clear();
             
-            ListView newListView = new ListView();
+            ListView newListView;
             if (discNumber == 1) {
                 newListView = this.callRecs;
                 newListView.Name = discNumber.ToString();

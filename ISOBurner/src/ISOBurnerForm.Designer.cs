@@ -44,9 +44,9 @@ namespace ISOBurner
             this._cbxSpeed = new System.Windows.Forms.ComboBox();
             this.btnDetectDisc = new System.Windows.Forms.Button();
             this.menuStrip1 = new System.Windows.Forms.MenuStrip();
-            this.toolStripMenuItem1 = new System.Windows.Forms.ToolStripMenuItem();
-            this.defaultAudioToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.fileToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.defaultAudioToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.exitToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.concurrentThreadsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.burnerToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.ejectToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -384,7 +384,7 @@ namespace ISOBurner
             // 
             this.menuStrip1.BackColor = System.Drawing.Color.Silver;
             this.menuStrip1.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.toolStripMenuItem1,
+            this.fileToolStripMenuItem,
             this.burnerToolStripMenuItem,
             this.audioTypeDefaultedMenuItem,
             this.playToolStripMenuItem,
@@ -397,15 +397,15 @@ namespace ISOBurner
             this.menuStrip1.Text = "A";
             this.menuStrip1.ItemClicked += new System.Windows.Forms.ToolStripItemClickedEventHandler(this.menuStrip1_ItemClicked);
             // 
-            // toolStripMenuItem1
+            // fileToolStripMenuItem
             // 
-            this.toolStripMenuItem1.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.fileToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.defaultAudioToolStripMenuItem,
-            this.fileToolStripMenuItem,
+            this.exitToolStripMenuItem,
             this.concurrentThreadsMenuItem});
-            this.toolStripMenuItem1.Name = "toolStripMenuItem1";
-            this.toolStripMenuItem1.Size = new System.Drawing.Size(37, 20);
-            this.toolStripMenuItem1.Text = "&File";
+            this.fileToolStripMenuItem.Name = "fileToolStripMenuItem";
+            this.fileToolStripMenuItem.Size = new System.Drawing.Size(37, 20);
+            this.fileToolStripMenuItem.Text = "&File";
             // 
             // defaultAudioToolStripMenuItem
             // 
@@ -414,12 +414,12 @@ namespace ISOBurner
             this.defaultAudioToolStripMenuItem.Text = "Default File Type";
             this.defaultAudioToolStripMenuItem.Visible = false;
             // 
-            // fileToolStripMenuItem
+            // exitToolStripMenuItem
             // 
-            this.fileToolStripMenuItem.Name = "fileToolStripMenuItem";
-            this.fileToolStripMenuItem.Size = new System.Drawing.Size(178, 22);
-            this.fileToolStripMenuItem.Text = "&Exit";
-            this.fileToolStripMenuItem.Click += new System.EventHandler(this.fileToolStripMenuItem_Click);
+            this.exitToolStripMenuItem.Name = "exitToolStripMenuItem";
+            this.exitToolStripMenuItem.Size = new System.Drawing.Size(178, 22);
+            this.exitToolStripMenuItem.Text = "&Exit";
+            this.exitToolStripMenuItem.Click += new System.EventHandler(this.exitToolStripMenuItem_Click);
             // 
             // concurrentThreadsMenuItem
             // 
@@ -1124,9 +1124,9 @@ namespace ISOBurner
         private System.Windows.Forms.ComboBox _cbxSpeed;
         private System.Windows.Forms.Button btnDetectDisc;
         private System.Windows.Forms.MenuStrip menuStrip1;
-        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem1;
-        private System.Windows.Forms.ToolStripMenuItem defaultAudioToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem fileToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem defaultAudioToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem exitToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem concurrentThreadsMenuItem;
         private System.Windows.Forms.ToolStripMenuItem burnerToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem ejectToolStripMenuItem;

@@ -350,9 +350,8 @@ namespace ISOBurner
         }
         public void downloadAnnotationFile(ListViewItem callRec)
         {
-            ListViewItem crtItemAnnotation = callRec;
             string csn = callRec.SubItems[2].Text;
-            string webApiUriAnnotation = crtItemAnnotation.SubItems[7].Text;
+            string webApiUriAnnotation = callRec.SubItems[7].Text;
             string qsDelim =  "?";
 
             // The credentials are appended with "?" when the annotation URI has no query string
@@ -361,7 +360,7 @@ namespace ISOBurner
             String annotationWebAPI = String.Format("{0}" + qsDelim + "username={1}&auth_key={2}&csn={3}", webApiUriAnnotation, username, password, csn);
             
             // A URI that is not well formed is skipped silently and is not counted as an attempt.
-            if (crtItemAnnotation != null && Uri.IsWellFormedUriString(annotationWebAPI, UriKind.Absolute))
+            if (callRec != null && Uri.IsWellFormedUriString(annotationWebAPI, UriKind.Absolute))
             {
                 try
                 {
@@ -383,7 +382,7 @@ namespace ISOBurner
                         // The preamble is saved next to the recording as "<name>-preamble.<type>",
                         // e.g. "1234-preamble.mp3". It uses the format chosen for the record just
                         // before this call.
-                        string dlName = crtItemAnnotation.SubItems[0].Text + "-preamble";
+                        string dlName = callRec.SubItems[0].Text + "-preamble";
                         string saveName = dlName + "." + Enum.GetName(typeof(audioType), downloadAudioType);
                         //Note: This should never gz the spx file regardless
                         wcAnnotation.QueryString.Add("name", dlName);
@@ -395,7 +394,7 @@ namespace ISOBurner
                         Logger.log(this.GetType().Name, System.Reflection.MethodBase.GetCurrentMethod().Name, webApiUriAnnotation + " :: Starting Download of " + saveName + " at " + DateTime.Now.ToString());
                         // The record is the user token, so the annotation completion handler can
                         // match the file to its row.
-                        wcAnnotation.DownloadFileAsync(dnldUrl, GlobalVariables.workingFolder + Path.DirectorySeparatorChar + saveName, crtItemAnnotation);
+                        wcAnnotation.DownloadFileAsync(dnldUrl, GlobalVariables.workingFolder + Path.DirectorySeparatorChar + saveName, callRec);
                 }
                 catch (Exception exc)
                 {
@@ -445,7 +444,6 @@ namespace ISOBurner
             toggleButtonVisible(false);
             Logger.log(this.GetType().Name, System.Reflection.MethodBase.GetCurrentMethod().Name, string.Format("Starting download of {0} files", callRecs.Items.Count));
 
-            audioType targetDLAudio = selectedAudioType;
             // Only the first MAX_THREADS records are started here. If there are fewer records than
             // that, the guard below stops at the last one.
             for (int i = 0; i < MAX_THREADS; i++)
@@ -463,7 +461,7 @@ namespace ISOBurner
                         {
                             //we need to set the audio type in use - leaving convert preamble checked we're always spx!
 
-                            String prefAudioType = crtItem.SubItems[6].Text.ToString().Split(',')[0];
+                            String prefAudioType = crtItem.SubItems[6].Text.Split(',')[0];
                             string strippedPrefAudioType = prefAudioType.Replace(dnldSegment, "");
                             if (strippedPrefAudioType.ToUpper() != Enum.GetName(typeof(audioType), selectedAudioType).ToUpper())
                             {
@@ -498,7 +496,7 @@ namespace ISOBurner
                         wc.QueryString.Add("dlname", saveName);
                         // The server is told the format the user picked, even when a different one
                         // is downloaded.
-                        wc.QueryString.Add("typerequested", targetDLAudio.ToString());
+                        wc.QueryString.Add("typerequested", selectedAudioType.ToString());
                         wc.DownloadProgressChanged += new DownloadProgressChangedEventHandler(client_DownloadProgressChanged);
                         wc.DownloadFileCompleted += new AsyncCompletedEventHandler(webClient_downloadFileCompleted);
 
@@ -508,7 +506,7 @@ namespace ISOBurner
                         // knows which record finished.
                         wc.DownloadFileAsync(dnldUrl, GlobalVariables.workingFolder + Path.DirectorySeparatorChar + saveName, crtItem);
 
-                        if (downloadAnnotation && !crtItem.SubItems[6].Text.ToString().Contains("spx"))// Don't bother downloading if they are using SPX and already have the files!
+                        if (downloadAnnotation && !crtItem.SubItems[6].Text.Contains("spx"))// Don't bother downloading if they are using SPX and already have the files!
                         {
                                 downloadAnnotationFile(crtItem);
                         }

@@ -42,7 +42,7 @@ namespace ISOBurner
                         // 350000000 used of 700000000 shows 50.00%.
                         long discUsage = long.Parse(discs[discNum].Tag.ToString());
                         if (discSize > 0)
-                            item.SubItems[1].Text = ((double)discUsage / (double)discSize).ToString("P2");
+                            item.SubItems[1].Text = ((double)discUsage / discSize).ToString("P2");
                         else
                             item.SubItems[1].Text = "No Disc";
                         // Highlights a disc that is full or over capacity. With discSize 0, any
@@ -95,7 +95,7 @@ namespace ISOBurner
             Application.Exit();
         }
 
-        private void fileToolStripMenuItem_Click(object sender, EventArgs e)
+        private void exitToolStripMenuItem_Click(object sender, EventArgs e)
         {
             message.Text = "Firecracker is exiting....please wait";
             exitProcessing();
@@ -271,10 +271,7 @@ namespace ISOBurner
 
         private void callRecs_MouseLeave(object sender, EventArgs e)
         {
-            // This creates a new, unused ToolTip. The clear is done on the shared toolTip2.
-            ToolTip tooltip2 = new ToolTip();
-            String tooltip = "";
-            toolTip2.SetToolTip(this.callRecs, tooltip);
+            toolTip2.SetToolTip(this.callRecs, "");
         }
 
         protected void showDiscListArea(bool visible)
@@ -403,8 +400,7 @@ namespace ISOBurner
 
         private void cancelButton_Click(object sender, EventArgs e)
         {
-            DialogResult result;
-            result = MessageBox.Show("Are you sure you want to exit Firecracker?", "Cancel Requested", MessageBoxButtons.OKCancel, MessageBoxIcon.Question);
+            DialogResult result = MessageBox.Show("Are you sure you want to exit Firecracker?", "Cancel Requested", MessageBoxButtons.OKCancel, MessageBoxIcon.Question);
             if (result == DialogResult.OK)
             {
                 message.Text = "Firecracker is exiting....please wait";
@@ -456,9 +452,6 @@ namespace ISOBurner
 
         private void failedRecs_DragDrop(object sender, DragEventArgs e)
         {
-            ListView listView = (ListView)sender;
-            string listName = listView.Name;
-            ListView.SelectedListViewItemCollection items = (ListView.SelectedListViewItemCollection)e.Data.GetData("System.Windows.Forms.ListView+SelectedListViewItemCollection");
             // The moved items are taken from skippedRecs.SelectedItems, not from the dragged data.
             foreach (ListViewItem item in this.skippedRecs.SelectedItems)
             {
@@ -469,9 +462,6 @@ namespace ISOBurner
 
         private void skippedRecs_DragDrop(object sender, DragEventArgs e)
         {
-            ListView listView = (ListView)sender;
-            string listName = listView.Name;
-            ListView.SelectedListViewItemCollection items = (ListView.SelectedListViewItemCollection)e.Data.GetData("System.Windows.Forms.ListView+SelectedListViewItemCollection");
             // The mirror of the failed-list drop: failed selections move to skipped, then the
             // screen is rechecked.
             foreach (ListViewItem item in this.failedRecs.SelectedItems)
@@ -572,7 +562,6 @@ namespace ISOBurner
                             callRecName = callRecName + ".gz";
                         }
 
-                        string recName = item.SubItems[0].Text;
                         client.QueryString.Add("name", item.Text);
                         client.DownloadProgressChanged += new DownloadProgressChangedEventHandler(client_RetryProgressChanged);
                         client.DownloadFileCompleted += new System.ComponentModel.AsyncCompletedEventHandler(webClient_retryFileCompleted);
@@ -603,30 +592,30 @@ namespace ISOBurner
             WebClient client = (WebClient)sender;
             // The "name" query value was set to item.Text when the retry started. It is the only
             // link from this callback back to its list row.
-            string item = client.QueryString["name"]; // same as callRecId
-            ListViewItem myitem = failedRecs.Items[item]; //    nameValue text property
+            string recName = client.QueryString["name"];
+            ListViewItem item = failedRecs.Items[recName];
             if (e.Error != null)
             {
-                if (myitem != null)
+                if (item != null)
                 {
-                    myitem.Checked = true;
-                    myitem.Selected = false;
-                    myitem.ForeColor = CommonUtils.GlobalVariables.RETRY;
-                    myitem.SubItems[1].Text = "Unsuccessful retry " + e.Error.Message;
+                    item.Checked = true;
+                    item.Selected = false;
+                    item.ForeColor = CommonUtils.GlobalVariables.RETRY;
+                    item.SubItems[1].Text = "Unsuccessful retry " + e.Error.Message;
                 }
             }
-            else if (myitem != null)
+            else if (item != null)
             {
                 // On success the row moves from failed to downloaded, and its Tag (byte size) is
                 // added to bytesDownloaded. A row no longer in the failed list is left where it is.
-                failedRecs.Items.Remove(myitem);
-                callRecs.Items.Add(myitem);
-                bytesDownloaded += long.Parse(myitem.Tag.ToString());
-                myitem.ForeColor = CommonUtils.GlobalVariables.DOWNLOADED;
+                failedRecs.Items.Remove(item);
+                callRecs.Items.Add(item);
+                bytesDownloaded += long.Parse(item.Tag.ToString());
+                item.ForeColor = CommonUtils.GlobalVariables.DOWNLOADED;
                 this.progressSummary.Increment(1);
                 formatProgress(callRecs.Items.Count, totalDownloads, " Downloaded");
 
-                string sourceFilePath = CommonUtils.GlobalVariables.workingFolder + Path.DirectorySeparatorChar + item;
+                string sourceFilePath = CommonUtils.GlobalVariables.workingFolder + Path.DirectorySeparatorChar + recName;
 
                 // Compressed downloads were saved with an extra ".gz" suffix. They are unpacked to
                 // the plain audio name before any conversion.
@@ -644,7 +633,7 @@ namespace ISOBurner
                 if (downloadAudioType == audioType.spx && downloadAudioType != selectedAudioType)
                 {
                     ProcessStartInfo info;
-                    String encryptArgs = String.Empty;
+                    String tagArgs = String.Empty;
                     // Each pass steps one format along the spx -> wav -> mp3 chain; the break at
                     // the bottom stops once the selected type is reached. Only a Speex download is
                     // converted, as in webClient_downloadFileCompleted, so the loop always ends.
@@ -662,14 +651,14 @@ namespace ISOBurner
                         // spx-to-wav step is running now.
                         if (sourceAudioType == audioType.wav)
                         {
-                            string speexdArgs = $" --stereo \"{sourceFilePath}.spx\" \"{sourceFilePath}.wav\"";
-                            Logger.log(this.GetType().Name, MethodInfo.GetCurrentMethod().Name, "Converting to WAV: \"" + advancedPlayerFolder + "speexdec.exe\" " + speexdArgs);
-                            info = new ProcessStartInfo(advancedPlayerFolder + "speexdec.exe", speexdArgs);
+                            string speexdecArgs = $" --stereo \"{sourceFilePath}.spx\" \"{sourceFilePath}.wav\"";
+                            Logger.log(this.GetType().Name, MethodInfo.GetCurrentMethod().Name, "Converting to WAV: \"" + advancedPlayerFolder + "speexdec.exe\" " + speexdecArgs);
+                            info = new ProcessStartInfo(advancedPlayerFolder + "speexdec.exe", speexdecArgs);
                         }
                         else
                         {
                             // convert the WAV to MP3
-                            string lameArgs = $" -h --tg 101 {encryptArgs} \"{sourceFilePath}.wav\" \"{sourceFilePath}.mp3\"";
+                            string lameArgs = $" -h --tg 101 {tagArgs} \"{sourceFilePath}.wav\" \"{sourceFilePath}.mp3\"";
                             info = new ProcessStartInfo(advancedPlayerFolder + "lame.exe", lameArgs);
                             Logger.log(this.GetType().Name, MethodInfo.GetCurrentMethod().Name, "Converting to MP3: \"" + advancedPlayerFolder + "lame.exe\" " + lameArgs);
                         }
@@ -730,7 +719,7 @@ namespace ISOBurner
                                         // before it is deleted on the next line, so this call must
                                         // stay ahead of the delete. They are used by the following
                                         // wav-to-mp3 pass.
-                                        encryptArgs = encodeArgs(sourceFilePath + ".spx");
+                                        tagArgs = encodeArgs(sourceFilePath + ".spx");
                                     }
                                     File.Delete(sourceFilePath + ".spx");
                                 }
@@ -771,7 +760,7 @@ namespace ISOBurner
                     SetControlPropertyThreadSafe("Download Complete.");
                 }
             }
-            Logger.log(this.GetType().Name, MethodInfo.GetCurrentMethod().Name, "Retry complete (" + item + ")");
+            Logger.log(this.GetType().Name, MethodInfo.GetCurrentMethod().Name, "Retry complete (" + recName + ")");
             client.Dispose();
 
             finishDownload();
@@ -795,10 +784,10 @@ namespace ISOBurner
         {
             if (discList.SelectedIndices.Count > 0)
             {
-                int selecteddDisc = discList.SelectedIndices[0];
+                int selectedDisc = discList.SelectedIndices[0];
                 string oldDiscName = discList.SelectedItems[0].SubItems[0].Text;
 
-                if (selecteddDisc >= 0)
+                if (selectedDisc >= 0)
                 {
                     // The current name is excluded so the prompt can allow the disc to keep its
                     // own name.
@@ -815,7 +804,7 @@ namespace ISOBurner
                     frmNamePrompt.StartPosition = FormStartPosition.CenterParent;
                     if (frmNamePrompt.ShowDialog(this) == DialogResult.OK)
                     {
-                        discList.Items[selecteddDisc].SubItems[0].Text = frmNamePrompt.newNameTxt.Text;
+                        discList.Items[selectedDisc].SubItems[0].Text = frmNamePrompt.newNameTxt.Text;
                         if (crLabel.Text == oldDiscName)
                         {
                             crLabel.Text = frmNamePrompt.newNameTxt.Text;
@@ -824,11 +813,11 @@ namespace ISOBurner
                         {
                             // Finds the label with the old disc name and renames it (both Text and
                             // Name) to keep it in step with the list.
-                            foreach (Control C in splitContainer1.Panel2.Controls)
+                            foreach (Control control in splitContainer1.Panel2.Controls)
                             {
-                                if (C.GetType() == typeof(Label) && ((Label)C).Text == oldDiscName)
+                                if (control.GetType() == typeof(Label) && control.Text == oldDiscName)
                                 {
-                                    Label l = (Label)C;
+                                    Label l = (Label)control;
                                     l.Text = frmNamePrompt.newNameTxt.Text;
                                     l.Name = frmNamePrompt.newNameTxt.Text;
                                     break;
@@ -877,11 +866,10 @@ namespace ISOBurner
                     ListView movedToDisc = (ListView)sender;
                     moveCallRec(item, movedFromDisc, movedToDisc, true, discSize);
                 }
-                catch (Exception exception)
+                catch (Exception)
                 {
                     // A record that fails to move is skipped quietly, and the remaining records
                     // are still moved.
-                    string exceptionOnDisplay = exception.Message;
                 }
             }
         }

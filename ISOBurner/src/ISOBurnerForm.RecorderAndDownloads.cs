@@ -134,7 +134,7 @@ namespace ISOBurner
                 else
                     discType.Text = IMAPI2.Interop.IMAPI_MEDIA_PHYSICAL_TYPE.IMAPI_MEDIA_TYPE_UNKNOWN.GetDescription();
 
-                message.Text = string.Format("...", Environment.NewLine);
+                message.Text = "...";
                 CommonUtils.Logger.log(GetType().Name, System.Reflection.MethodInfo.GetCurrentMethod().Name, ex.Message);
             }
 
@@ -295,7 +295,7 @@ namespace ISOBurner
 
                 if (prgID.Length > 0)
                 {
-                    key = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(prgID, true); ;
+                    key = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(prgID, true);
                     if (key == null)
                         key = Microsoft.Win32.Registry.ClassesRoot.CreateSubKey(prgID);
 
@@ -305,13 +305,13 @@ namespace ISOBurner
                     Microsoft.Win32.RegistryKey key2 = key.CreateSubKey(strName);
                     if (key2 != null)
                     {
-                        key2.SetValue("", (string)MenuCommand);
+                        key2.SetValue("", MenuCommand);
                         key2.Close();
 
                         key2 = key.OpenSubKey(@"shell\" + MenuName, true);
                         if (key2 != null)
                         {
-                            key2.SetValue("", (string)MenuDescription);
+                            key2.SetValue("", MenuDescription);
                             key2.Close();
                         }
                         ret = true;
@@ -650,7 +650,7 @@ namespace ISOBurner
             StreamWriter sw = new StreamWriter(fname);
             foreach (System.Windows.Forms.ListViewItem item in disc.Items)
             {
-                string formats = item.SubItems[6].Text.ToString(); // example formatType: Wav, duration: 19.46, bytes: 698202
+                string formats = item.SubItems[6].Text; // example formatType: Wav, duration: 19.46, bytes: 698202
                 string fileFormat = Enum.GetName(typeof(audioType), this.selectedAudioType); // requested format (wav, mp3, spx)
                 // Uses the requested extension when that file was downloaded. Otherwise it takes
                 // the listed format with the requested type removed, falling back to the requested
@@ -738,20 +738,20 @@ namespace ISOBurner
                     "STARTNEXTDOWNLOAD item#" + counter.ToString() + " list len: " + callRecs.Items.Count.ToString());
             ListViewItem item = callRecs.Items[counter];
 
-            string DownloadAudioType = System.Enum.GetName(typeof(audioType), this.downloadAudioType);
-            if (!item.SubItems[6].Text.Contains(DownloadAudioType))
+            string downloadTypeName = System.Enum.GetName(typeof(audioType), this.downloadAudioType);
+            if (!item.SubItems[6].Text.Contains(downloadTypeName))
             {
-                string formatsString = item.SubItems[6].Text.ToString();
+                string formatsString = item.SubItems[6].Text;
                 // Only the text before the first comma names the formats. Replace strips the
                 // current download type from it, which leaves another format when two are listed
                 // together.
                 string audioFormatType = formatsString.Split(new char[] { ',' })[0]; // example formatstype: Wav, Duration: 27.2400, Bytes: 1047204
-                audioFormatType = audioFormatType.Replace(DownloadAudioType, "");
-                string Req = System.Enum.GetName(typeof(audioType), this.selectedAudioType).ToUpper();
+                audioFormatType = audioFormatType.Replace(downloadTypeName, "");
+                string requested = System.Enum.GetName(typeof(audioType), this.selectedAudioType).ToUpper();
 
-                if (audioFormatType.ToUpper() != Req)
+                if (audioFormatType.ToUpper() != requested)
                 {
-                    this.message.Text = Req + " is not an available download format for one or more records. " + audioFormatType.ToUpper() + " will be downloaded for those records.";
+                    this.message.Text = requested + " is not an available download format for one or more records. " + audioFormatType.ToUpper() + " will be downloaded for those records.";
                 }
                 // Falls back to the first listed format when the chosen download type is absent,
                 // whatever its case.
@@ -806,7 +806,7 @@ namespace ISOBurner
                 url_uri,
                 CommonUtils.GlobalVariables.workingFolder + Path.DirectorySeparatorChar.ToString() + fileName, item);
 
-            if ((downloadAnnotation) && !item.SubItems[6].Text.ToString().Contains("spx"))
+            if ((downloadAnnotation) && !item.SubItems[6].Text.Contains("spx"))
             {
                 downloadAnnotationFile(item);
             }

@@ -266,7 +266,6 @@ namespace ISOBurner
                                 sValue = String.Empty;
                                 break;
                             case ("agency"):
-                                string antype = reader.GetAttribute("id");
                                 break;
                             case ("cdr"):
                                 lvi = new ListViewItem("");
@@ -368,11 +367,10 @@ namespace ISOBurner
                                 }
                                 break;
                             case ("annotations"):
-                                string temp= string.Empty;
-                                temp = reader.ReadString();
-                                if (Uri.IsWellFormedUriString(temp, UriKind.Absolute))
+                                string annotationUrl = reader.ReadString();
+                                if (Uri.IsWellFormedUriString(annotationUrl, UriKind.Absolute))
                                 {
-                                    lvi.SubItems[7].Text = temp;
+                                    lvi.SubItems[7].Text = annotationUrl;
                                 }
                                 else
                                 {
@@ -538,7 +536,7 @@ namespace ISOBurner
             }
             string item = o1 as string;
             long size = Convert.ToInt64(o2);
-            int value = (int)(((double)_repository.ActualSize / (double)_repository.SizeBeforeFormatting) * 100);
+            int value = (int)((double)_repository.ActualSize / _repository.SizeBeforeFormatting * 100);
 
             progressLbl.Text = string.Format("Creating ISO file: {0}% complete", value);
             progressLbl.Visible = false;
@@ -657,7 +655,7 @@ namespace ISOBurner
 
             foreach (ListViewItem lvi in list.Items) // get file names out of the list
             {
-                string allAudioTypes = lvi.SubItems[6].Text.ToString();
+                string allAudioTypes = lvi.SubItems[6].Text;
                 string selected = Enum.GetName(typeof(audioType), selectedAudioType);
                 string fileType = allAudioTypes.Split(',')[0];
 
@@ -731,7 +729,7 @@ namespace ISOBurner
                     }
                     return;
                 }
-                formatter = new ISOFormatter(isoName.ToString());
+                formatter = new ISOFormatter(isoName);
                 Stop += new ImageRepository.CancelingHandler(formatter.CancelOp);
                 dataStream = formatter.CreateImageStream(resultImage);
                 IDiscFormat2Data d2d = (IDiscFormat2Data)formatter;
@@ -749,7 +747,7 @@ namespace ISOBurner
                 {
                     CommonUtils.Logger.log(this.GetType().Name,
                      MethodBase.GetCurrentMethod().Name, "Exception {0}", ex.ToString());
-                    WaitForSelection(isoName.ToString());
+                    WaitForSelection(isoName);
                     if (_backgroundISOWorker.CancellationPending)
                     {
                         throw;
@@ -765,7 +763,7 @@ namespace ISOBurner
                      MethodBase.GetCurrentMethod().Name, "Exception {0}", ex.ToString());
                     if (ex.ErrorCode == unchecked((int)0x80070020))   //error code = Sharing violation, hex 20
                     {
-                        WaitForSelection(isoName.ToString());
+                        WaitForSelection(isoName);
                         if (_backgroundISOWorker.CancellationPending)
                         {
                             throw;
@@ -791,7 +789,7 @@ namespace ISOBurner
                 }
                 else
                 {
-                    message.Text = string.Format("Creating {0}  of size {1} ", isoName.ToString(), new FileInfo(isoName.ToString()).Length.ToString("#,#"));
+                    message.Text = string.Format("Creating {0}  of size {1} ", isoName, new FileInfo(isoName).Length.ToString("#,#"));
                     CommonUtils.Logger.log(this.GetType().Name,
                                         MethodBase.GetCurrentMethod().Name, message.Text);
                 }
@@ -820,9 +818,9 @@ namespace ISOBurner
                 }
                 CommonUtils.Logger.log(this.GetType().Name,
                     MethodBase.GetCurrentMethod().Name, message.Text);
-                if (ex.ErrorCode != unchecked((int)0x80070020) && File.Exists(isoName.ToString()))
+                if (ex.ErrorCode != unchecked((int)0x80070020) && File.Exists(isoName))
                 {
-                    File.Delete(isoName.ToString());
+                    File.Delete(isoName);
                 }
                 return;
             }
@@ -847,9 +845,9 @@ namespace ISOBurner
                                     MethodBase.GetCurrentMethod().Name, message.Text);
                     }
                 }
-                if (!(ex is IOException) && File.Exists(isoName.ToString()))
+                if (!(ex is IOException) && File.Exists(isoName))
                 {
-                    File.Delete(isoName.ToString());
+                    File.Delete(isoName);
                 }
                 return;
             }
@@ -860,9 +858,9 @@ namespace ISOBurner
                     Marshal.FinalReleaseComObject(dataStream);
                     dataStream = null;
                 }
-                if (_repository.Cancel && !string.IsNullOrEmpty(isoName.ToString()))
+                if (_repository.Cancel && !string.IsNullOrEmpty(isoName))
                 {
-                    File.Delete(isoName.ToString());
+                    File.Delete(isoName);
                 }
                 RestoreUI(formatter);
             }
@@ -889,10 +887,7 @@ namespace ISOBurner
             _repository.Update -= new DiscFormat2Data_EventsHandler(RepositoryUpdate);
             if (formatter != null)
             {
-                if (formatter != null)
-                {
-                    Stop -= new ImageRepository.CancelingHandler(formatter.CancelOp);
-                }
+                Stop -= new ImageRepository.CancelingHandler(formatter.CancelOp);
                 formatter.Dispose();
                 formatter = null;
             }
@@ -957,7 +952,7 @@ namespace ISOBurner
                 {
                     String deviceId = (burnerList.SelectedValue as IDiscRecorder2).ActiveDiscRecorder.ToString();
                     int rotationSpeed = fastToolStripMenuItem.Checked ? -1 : 0;
-                    bool shouldCloseDiscUponCompletion = cAVToolStripMenuItem.Checked ? true : false;
+                    bool shouldCloseDiscUponCompletion = cAVToolStripMenuItem.Checked;
                     var args = new object[] { deviceId, true, rotationSpeed, true, shouldCloseDiscUponCompletion };
                     _backgroundWorkerBurn.RunWorkerAsync(args);
                 }
