@@ -10,7 +10,7 @@ namespace CommonUtils
         //   that did the logging
         public static void log(string level, string obj, string method, string msg)
         {
-            string tmp = string.Empty;
+            string line = string.Empty;
 
             try
             {
@@ -25,21 +25,21 @@ namespace CommonUtils
                     level += ":";
                 }
                 // Example with level "ERR": "2024-01-05 09:30:00 ERR: 4120 Downloader.Start begun".
-                tmp = string.Format("{0} {1} {2} {3}.{4} {5}", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), level,
+                line = string.Format("{0} {1} {2} {3}.{4} {5}", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), level,
                     Process.GetCurrentProcess().Id, obj, method, msg);
 
                 // now write it to each trace listener
                 foreach (TraceListener tl in Trace.Listeners)
                 {
-                    tl.WriteLine(tmp);
+                    tl.WriteLine(line);
                 }
             }
             catch(Exception exc)
             {
-                // tmp stays empty if formatting itself failed, so the entry then shows only the
+                // line stays empty if formatting itself failed, so the entry then shows only the
                 // exception.
                 EventLog.WriteEntry(GlobalVariables.EventLogProgramName,
-                        string.Format("Error writing {0} to log. problem: {1}", tmp, exc.ToString()));
+                        string.Format("Error writing {0} to log. problem: {1}", line, exc.ToString()));
             }
         }
 

@@ -1017,8 +1017,8 @@ namespace ISOBurner
         }
         private long getDiscBytes(IDiscRecorder2 recorder)
         {
-            long freeSectors = FileImage.BurnHelper.TotalSectorsOnMedia(recorder);
-            return (((freeSectors * 2048) / 5) * 4);
+            long totalSectors = FileImage.BurnHelper.TotalSectorsOnMedia(recorder);
+            return (((totalSectors * 2048) / 5) * 4);
         }
     }
 }
