@@ -597,17 +597,17 @@ namespace ISOBurner
 			long fileSize = 0;
 			if(ISOBurnerForm.advancedPlayerFilesSize == 0)
 			{
-				FileInfo tempFile = null;
+				FileInfo fileInfo = null;
 				foreach(string fn in ISOBurnerForm.advancedPlayerFiles)
 				{
-					tempFile = new FileInfo(ISOBurnerForm.advancedPlayerFolder + Path.DirectorySeparatorChar + fn);
-					if(tempFile.Exists)
-						fileSize += tempFile.Length;
+					fileInfo = new FileInfo(ISOBurnerForm.advancedPlayerFolder + Path.DirectorySeparatorChar + fn);
+					if(fileInfo.Exists)
+						fileSize += fileInfo.Length;
 					else
 					{
-						string file = string.Format("Orbitel Advanced Player files are missing ({0}).  Cannot burn a disc without them.  Please contact Orbitel.", tempFile.Name);
-						MessageBox.Show(file, "Error", 	MessageBoxButtons.OK, MessageBoxIcon.Error);
-						Logger.log("ISOBurnerForm", ".getAdvancedPlayerFilesInfo", file);
+						string missingMessage = string.Format("Orbitel Advanced Player files are missing ({0}).  Cannot burn a disc without them.  Please contact Orbitel.", fileInfo.Name);
+						MessageBox.Show(missingMessage, "Error", 	MessageBoxButtons.OK, MessageBoxIcon.Error);
+						Logger.log("ISOBurnerForm", ".getAdvancedPlayerFilesInfo", missingMessage);
 						fileSize = 0;
 						break;
 					}
@@ -621,17 +621,17 @@ namespace ISOBurner
 			long fileSize = 0;
 			if(ISOBurnerForm.supplementalFilesSize == 0)
 			{
-				FileInfo tempFile = null;
+				FileInfo fileInfo = null;
 				foreach(string fn in ISOBurnerForm.supplementalFiles)
 				{
-					tempFile = new FileInfo(ISOBurnerForm.supplementalFilesFolder + Path.DirectorySeparatorChar + fn);
-					if(tempFile.Exists)
-						fileSize += tempFile.Length;
+					fileInfo = new FileInfo(ISOBurnerForm.supplementalFilesFolder + Path.DirectorySeparatorChar + fn);
+					if(fileInfo.Exists)
+						fileSize += fileInfo.Length;
 					else
 					{
-						string file = string.Format("Supplemental files are missing ({0}).  Cannot burn a disc without them.  Please contact Orbitel.", tempFile.Name);
+						string missingMessage = string.Format("Supplemental files are missing ({0}).  Cannot burn a disc without them.  Please contact Orbitel.", fileInfo.Name);
 						MessageBox.Show(ISOBurnerForm.supplementalFilesFolder + Path.DirectorySeparatorChar + fn, "File Not Found", 	MessageBoxButtons.OK, MessageBoxIcon.Error);
-						Logger.log("ISOBurnerForm", ".getSupplementalFilesInfo", file);
+						Logger.log("ISOBurnerForm", ".getSupplementalFilesInfo", missingMessage);
 						fileSize = 0;
 						break;
 					}

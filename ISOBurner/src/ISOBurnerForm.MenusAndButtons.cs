@@ -884,10 +884,10 @@ namespace ISOBurner
 
         private void listView_ItemDrag(object sender, ItemDragEventArgs e)
         {
-            ListView list1 = (ListView)sender;
+            ListView list = (ListView)sender;
             // The live SelectedItems collection is the drag payload, so the drop handlers read the
             // source list's selection.
-            list1.DoDragDrop(list1.SelectedItems, DragDropEffects.Move);
+            list.DoDragDrop(list.SelectedItems, DragDropEffects.Move);
         }
         #endregion
 
