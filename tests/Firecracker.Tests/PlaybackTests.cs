@@ -126,7 +126,8 @@ namespace Firecracker.Tests
             Select(2);
             foreach (string detail in new[] { "CSN:   100009", "Inmate ID:   X9", "Date/Time:   N/A", "Called #:   N/A", "Station:   N/A" })
                 Assert.Contains(detail, Info);
-            Ui.WaitFor(() => Get<Label>("LblDuration").Text == "00:01/00:04", 10, "the time label");
+            // the 4 s duration, with the position moving (a late tick may skip a second)
+            Ui.WaitFor(() => Get<Label>("LblDuration").Text is string time && time.EndsWith("/00:04") && !time.StartsWith("00:00"), 10, "the time label");
             Assert.True(Ui.Run(() => Get<ColorSlider.ColorSlider>("PlaybackSlider").Value) >= 25);
             ClickSlider("PlaybackSlider", 0.9);
             Assert.InRange(Ui.Run(() => (double)Player.Ctlcontrols.currentPosition), 3.0, 4.0);

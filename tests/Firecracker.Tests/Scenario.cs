@@ -2,6 +2,8 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
+using System.Text;
+using System.Threading;
 using Xunit;
 
 namespace Firecracker.Tests
@@ -31,7 +33,11 @@ namespace Firecracker.Tests
             }
         }
 
-        /// <summary>Runs CLASS.METHOD in its own process with FOLDER as its first argument; fails with what it printed.</summary>
+        /// <summary>
+        /// Runs CLASS.METHOD in its own process with FOLDER as its first argument and reads its output up to the
+        /// pass line, then ends the process: Mono may hang in its shutdown after the scenario is done. A scenario
+        /// that ends, or runs out of time, without the pass line fails with what it printed.
+        /// </summary>
         public static void Run(string folder, string className, string method)
         {
             var start = new ProcessStartInfo("mono", string.Format("\"{0}\" \"{1}\" {2} {3}", Path.Combine(TestEnv.BinFolder, "Firecracker.Tests.exe"), folder, className, method))
@@ -39,12 +45,23 @@ namespace Firecracker.Tests
                 UseShellExecute = false,
                 RedirectStandardOutput = true,
             };
-            using (Process p = Process.Start(start))
+            var output = new StringBuilder();
+            var done = new ManualResetEvent(false); // not disposed: the reader may still report the end of the output after the kill
+            using (Process p = new Process { StartInfo = start })
             {
-                string output = p.StandardOutput.ReadToEnd();
-                p.WaitForExit();
-                // the exit code is not used: Mono may report the UI thread's abort at exit
-                Assert.True(output.Contains(Passed), output);
+                p.OutputDataReceived += (s, e) =>
+                {
+                    lock (output)
+                        output.AppendLine(e.Data);
+                    if (e.Data == null || e.Data == Passed)
+                        done.Set();
+                };
+                p.Start();
+                p.BeginOutputReadLine();
+                bool ended = done.WaitOne(TimeSpan.FromMinutes(3));
+                try { p.Kill(); } catch (InvalidOperationException) { } // it has exited already
+                lock (output)
+                    Assert.True(output.ToString().Contains(Passed), (ended ? "" : "no pass line within 3 minutes; ") + output);
             }
         }
     }
