@@ -16,6 +16,7 @@ namespace Firecracker.Tests
     public static class Scenario
     {
         private const string Passed = "scenario passed";
+        private const int TimeLimitMinutes = 3;
 
         public static int Main(string[] args)
         {
@@ -58,10 +59,10 @@ namespace Firecracker.Tests
                 };
                 p.Start();
                 p.BeginOutputReadLine();
-                bool ended = done.WaitOne(TimeSpan.FromMinutes(3));
+                bool ended = done.WaitOne(TimeSpan.FromMinutes(TimeLimitMinutes));
                 try { p.Kill(); } catch (InvalidOperationException) { } // it has exited already
                 lock (output)
-                    Assert.True(output.ToString().Contains(Passed), (ended ? "" : "no pass line within 3 minutes; ") + output);
+                    Assert.True(output.ToString().Contains(Passed), (ended ? "" : "no pass line within " + TimeLimitMinutes + " minutes; ") + output);
             }
         }
     }
